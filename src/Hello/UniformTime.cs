@@ -1,0 +1,40 @@
+using System.Diagnostics;
+
+
+
+
+namespace Hello
+{
+    /**
+     * Deviates from ordinary Time.Time by not being tie to low framerates.
+     */
+    public static class UniformTime
+    {
+        static long start;
+        static float freq;
+
+        static UniformTime()
+        {
+            Reset();
+        }
+
+        public static float Time()
+        {
+            // Elapsed ticks since the last Reset, turned into seconds by multiplying by the
+            // reciprocal of the tick frequency.
+            long cur = Stopwatch.GetTimestamp() - start;
+            float time = cur * freq;
+            return time;
+        } //Time()
+
+
+
+        public static void Reset()
+        {
+            start = Stopwatch.GetTimestamp();
+            // Precomputed reciprocal of the tick rate; float precision drops as elapsed time
+            // grows.
+            freq = 1 / (float)Stopwatch.Frequency;
+        } //Reset()
+    } //class 
+} //ns

@@ -1,0 +1,51 @@
+using UnityEngine;
+
+public class PlayerInfo
+{
+    public GameSessionInfo currentSession;
+	
+	public User user;
+
+    /// <summary>
+    /// The user is initialized here, so every PlayerInfo has a ready User.
+    /// </summary>
+    public PlayerInfo()
+    {
+        user = new User();
+        user.Init();
+    }
+
+	public int creds
+	{
+		get { return user.Coins; }
+	}
+
+	public int lives
+    {
+        get { return user.Lives; }
+    }
+
+	public float exclusiveMixProgress
+	{
+		// This is the score as a fraction of the limit. For example, a score of 500 with a limit
+		// of 2000 gives 0.25, and anything at or above the limit gives 1.
+		get { return Mathf.Clamp01((float)user.TotalScore / (float)GameConfig.Instance.exclusiveMixLimit); }
+	}
+
+	public void CreateSession()
+	{
+		currentSession = new GameSessionInfo();
+	}
+
+    /// <summary>
+    /// The ship and level are picked at random from the configured lists.
+    /// </summary>
+    public void CreateFakeSession(string pScene)
+    {
+        currentSession = new GameSessionInfo()
+        {
+            ship = GameConfig.Instance.ships.GetRandom(),
+            level = GameConfig.Instance.levels.GetRandom()
+        };
+    }
+}
