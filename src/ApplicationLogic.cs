@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Hello;
 using Hello.ChainReaction;
 using Hello.Store;
-using Hello.Store.GooglePlay;
 public class ApplicationLogic : MonoBehaviour {
 	private const float FADE_TIME = 0.3f;
 	

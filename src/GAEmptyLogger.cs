@@ -1,5 +1,6 @@
 using UnityEngine;
 using Debug = UnityEngine.Debug;
+using Hello;
 
 /// <summary>
 /// Every IGALogger call is a no-op, so analytics writes no log output.

@@ -330,13 +330,13 @@ public abstract class GUIScreenBase : MonoBehaviour
     
     protected string GlobalizedString(string pPhrase)
     {
-        return Hello.Globalizer.GetLocalizedPhrase(pPhrase);
+        return Globalizer.GetLocalizedPhrase(pPhrase);
     }
     
     protected int GlobalizedInt(string pPhrase)
     {
         // Convert.ToInt16 throws on text that is not a number or falls outside -32768 to 32767,
         // then widens the result to int.
-        return Convert.ToInt16(Hello.Globalizer.GetLocalizedPhrase(pPhrase));
+        return Convert.ToInt16(Globalizer.GetLocalizedPhrase(pPhrase));
     }
 }

@@ -7,7 +7,7 @@ using Hello;
 public class GameBaseState : ApplicationBaseState {
 
     HUD _hudCache;
-    protected Level level;
+    protected Level _level;
 
     public GameBaseState( ApplicationLogic pLogic ) : base( pLogic ) { }
 
@@ -31,7 +31,7 @@ public class GameBaseState : ApplicationBaseState {
             slot.Unset();
         }
 
-        LevelEffects.ShieldLost(level);
+        LevelEffects.ShieldLost(_level);
 
         // Losing a shield frees a slot, so a new chain target may be offered.
         if (CanSetNextChainItem()) {

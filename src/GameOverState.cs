@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Hello.Application.States;
 
 /// <summary>
 /// Shows the game over screen after saving the score; leads either back to equipment selection for

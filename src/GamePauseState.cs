@@ -1,5 +1,4 @@
 using UnityEngine;
-using Hello.Application.States;
 
 /// <summary>
 /// Freezes the level and inventory while the pause screen is up; resumes when the logic clears

@@ -110,7 +110,7 @@ public class GameSetupState : GameBaseState
             // was wired.
             pEvent.OnEnable = (EventNode e) =>
             {
-                if (e.nodeType == EventNode.Type.SPAWN)
+                if (e.nodeType == EventNode.Type.SET_SPAWN_SETTINGS)
                 {
                     _level.chunkHandler.SetSpawnerSetting(pEvent.spawnerSettings.Select(session.lap));
                 }

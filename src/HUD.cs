@@ -124,7 +124,7 @@ public class HUD : GUIScreenBase
 		if(sequenceBegin != null)
 		{
 			sequenceBegin.Play(
-				Complete:() =>{
+				onComplete:() =>{
 					ShowComplete();
 				}
 			);
@@ -145,7 +145,7 @@ public class HUD : GUIScreenBase
 		if(sequenceEnd != null)
 		{
 			sequenceEnd.Play(
-				Complete:() =>{
+				onComplete:() =>{
 					HideComplete();
 				}
 			);

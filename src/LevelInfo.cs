@@ -1,12 +1,5 @@
 using System;
 using UnityEngine;
-using Cytera.MobileNetwork;
-using Cytera.Dart;
-using Cytera.Networking;
-using Cytera.DataModel;
-using Cytera.Build;
-using Cytera.LoginPackage;
-using Cytera.StateModifier;
 
 [System.Serializable]
 public class LevelInfo

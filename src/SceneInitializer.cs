@@ -35,7 +35,7 @@ public class SceneInitializer : MonoBehaviour
             if(level != null)
                 comp.Boot(Application.loadedLevelName);
             else
-                comp.Boot();
+                comp.Boot(null);
         }
         UnityEngine.Object.Destroy((UnityEngine.Object)this.gameObject);
     }

@@ -1,4 +1,3 @@
-using P31Net;
 using System.Collections;
 using UnityEngine;
 public class Test : MonoBehaviour {

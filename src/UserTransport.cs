@@ -23,6 +23,9 @@ public class UserTransport : MonoBehaviour {
 	/// </summary>
 	private const string mURL = "http://203.0.113.12";
 
+	// The address in use: the setting GAME_SERVER_URL when set, otherwise mURL.
+	private static string mServerURL { get { return System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? mURL; } }
+
 	/// <summary>
 	/// The m instance.
 	/// </summary>
@@ -67,7 +70,7 @@ public class UserTransport : MonoBehaviour {
 	/// <param name="onSuccess">On success.</param>
 	/// <param name="onError">On error.</param>
 	private IEnumerator DoSave(string data, UserTransport.RequestDelegate onSuccess, UserTransport.RequestDelegate onError) {
-		WWW www = new WWW (mURL + "?data=" + data + "&hash=" + sha256(data + mSecret));
+		WWW www = new WWW (mServerURL + "?data=" + data + "&hash=" + sha256(data + mSecret));
 		yield return www;
 		HandleResponse (www, onSuccess, onError);
 	}
@@ -79,7 +82,7 @@ public class UserTransport : MonoBehaviour {
 	/// <param name="onSuccess">On success.</param>
 	/// <param name="onError">On error.</param>
 	private IEnumerator DoGet(string accessToken, UserTransport.RequestDelegate onSuccess, UserTransport.RequestDelegate onError) {
-		WWW www = new WWW (mURL + "?accessToken=" + accessToken);
+		WWW www = new WWW (mServerURL + "?accessToken=" + accessToken);
 		yield return www;
 		HandleResponse (www, onSuccess, onError);
 	}

@@ -1,0 +1,37 @@
+// Stand-in for the Unity engine (UnityEngine): Mathf, Unity's float math helpers.
+using System;
+
+namespace UnityEngine
+{
+	public static class Mathf
+	{
+		public const float PI = (float)Math.PI;
+		public const float Deg2Rad = PI / 180f;
+		public const float Rad2Deg = 180f / PI;
+
+		public static float Abs(float f) => Math.Abs(f);
+		public static float Pow(float f, float p) => (float)Math.Pow(f, p);
+		public static float Sin(float f) => (float)Math.Sin(f);
+		public static float Cos(float f) => (float)Math.Cos(f);
+		public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
+		public static float Min(float a, float b) => a < b ? a : b;
+		public static int Min(int a, int b) => a < b ? a : b;
+		public static float Max(float a, float b) => a > b ? a : b;
+		public static int Max(int a, int b) => a > b ? a : b;
+		public static float Round(float f) => (float)Math.Round(f);
+		public static int RoundToInt(float f) => (int)Math.Round(f);
+		public static int FloorToInt(float f) => (int)Math.Floor(f);
+
+		public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
+		public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
+		public static float Clamp01(float value) => value < 0f ? 0f : value > 1f ? 1f : value;
+		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+		public static float Repeat(float t, float length) => Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
+		public static float LerpAngle(float a, float b, float t)
+		{
+			float delta = Repeat(b - a, 360f);
+			if (delta > 180f) delta -= 360f;
+			return a + delta * Clamp01(t);
+		}
+	}
+}
