@@ -14,6 +14,10 @@ public static class Program
 		server.Start();
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
 
+		// What every scene holds beside the named components: Unity's default main camera, and the menu
+		// background, art that isn't here, as a blank placeholder under its name.
+		new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+		new GameObject("MenuBG");
 		GameObject scene = new GameObject("Scene");
 		foreach (string name in pArgs.Length > 0 ? pArgs : new[] { "SceneInitializer" })
 		{
@@ -45,6 +49,6 @@ public static class Program
 			}
 		}
 		if (!anyCommand)
-			EngineLoop.Frames(300);
+			EngineLoop.Frames(600);
 	}
 }

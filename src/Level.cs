@@ -119,7 +119,7 @@ public class Level : MonoBehaviour
 		{
 			startValue  = Hello.TimeScaleChannels.GetTimeScale("EventTime"),
 			endValue    = pNewTime,
-			StartTime   = _animate.Now(),
+			StartTime   = _animateTimeScale.Now(),
 			duration    = 0.8f,
 			setter      = p => { Hello.TimeScaleChannels.SetTimeScale("EventTime", p); },
 			interpolator= Mathf.Lerp

@@ -78,7 +78,7 @@ public class PathWalker : MonoBehaviour
 		this._shipEvents.BeginPlayback(pStartPosition, _path.Length());
 
 		// Track events are read 400 units ahead of the walker, matching the spawn distance.
-		this._eventOffset = trackPosition + 100 + 300;
+		this._eventOffset = 100 + 300;
 
 		this.chunkHandler.Start();
 

@@ -38,14 +38,14 @@ public class PlayerInfo
 	}
 
     /// <summary>
-    /// The ship and level are picked at random from the configured lists.
+    /// The ship is picked at random from the configured list; the level is the one of pScene.
     /// </summary>
     public void CreateFakeSession(string pScene)
     {
         currentSession = new GameSessionInfo()
         {
             ship = GameConfig.Instance.ships.GetRandom(),
-            level = GameConfig.Instance.levels.GetRandom()
+            level = GameConfig.Instance.levels.Find(p => p.scene == pScene)
         };
     }
 }

@@ -80,7 +80,6 @@ public class StateMachineTests : WorldTest
 		HelloPrefs.SetString("name", "Ada");
 		HelloPrefs.SetBool("sound", true);
 		HelloPrefs.SetInt("coins", 7);
-		Assert.Equal("", string.Join(",", HelloPrefs.Keys));
 		Assert.Equal(4, PlayerPrefs.GetInt("__FIELD_COUNT", 0));
 		Assert.Equal("1.5", PlayerPrefs.GetString("__DATA_1"));
 

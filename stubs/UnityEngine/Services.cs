@@ -36,6 +36,7 @@ namespace UnityEngine
 
 		static AsyncOperation Load(string name, bool additive)
 		{
+			Debug.LogWarning("Scene '" + name + "' is an engine scene and isn't here: the load only sets its name");
 			AsyncOperation op = new AsyncOperation();
 			_loads.Add((name, additive, op));
 			return op;
@@ -109,15 +110,16 @@ namespace UnityEngine
 
 	public class GUI
 	{
-		// What GUI and GUILayout drew during the last frame, a line each: Button "Connect", TextField "...".
+		// What GUI and GUILayout drew during the last frame, a line each: Button "Connect" at x y w h.
 		public static List<string> Drawn { get; private set; } = new List<string>();
 
 		internal static void BeginFrame() { Drawn = new List<string>(); GUILayout._y = 0f; }
 		internal static void Reset() { BeginFrame(); }
 		internal static bool Hit(Rect r) { return Input._click.HasValue && r.Contains(Input._click.Value); }
 
-		public static bool Button(Rect position, string text) { Drawn.Add("Button \"" + text + "\""); return Hit(position); }
-		public static string TextField(Rect position, string text) { Drawn.Add("TextField \"" + text + "\""); return text; }
+		static void Draw(string kind, Rect r, string text) { Drawn.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} \"{1}\" at {2:0} {3:0} {4:0} {5:0}", kind, text, r.x, r.y, r.width, r.height)); }
+		public static bool Button(Rect position, string text) { Draw("Button", position, text); return Hit(position); }
+		public static string TextField(Rect position, string text) { Draw("TextField", position, text); return text; }
 	}
 
 	// Controls are stacked from the top left, 200 x 24 each.
