@@ -22,9 +22,7 @@ public class ApplicationSelectEquipmentState : ApplicationBaseState {
     public override void EnterState() {
         TransitionBegin();
 
-        // The lambda only nulls its own parameter copy, so the inventory entries themselves are
-        // not cleared here.
-        gameSession.inventory.Map( ( InventoryItem p ) => { p = null; return null; } );
+        gameSession.ClearInventory();
 
         screen          = _logic.GetScreenByName( "SELECT EQUIPMENT" ) as SelectEquipmentScreen;
         screen.OnBuildComplete  = ( GUIScreenBase pScreen ) => {

@@ -36,8 +36,8 @@ public class AudioListenerPrioritizer : MonoBehaviour
 
     public void OnDisable()
     {
-        // The disabled instance stays in the list; it is removed only once it is destroyed and
-        // compares equal to null.
+        // The disabled instance leaves the list, so the next priority takes over.
+        _prioritizer.Remove(this);
         UpdateEnabledListener();
     }
 

@@ -46,7 +46,8 @@ public class ComboItem
 		// twice the size.
 		_reference.transform.localScale = Vector3.one * SCALE_MIN;
 		
-		_sprite 					= pReference.GetComponentInChildren<UISprite>();
+		// GameSetupState resets the HUD while it is still hidden, so inactive children are searched too.
+		_sprite 					= pReference.GetComponentsInChildren<UISprite>(true)[0];
 		// Stays hidden until Set gives it a pickup.
 		_sprite.enabled				= false;
 		_pathObject					= null;

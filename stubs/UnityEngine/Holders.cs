@@ -87,9 +87,15 @@ namespace UnityEngine
 		int[] _triangles = new int[0];
 
 		static T[] Copy<T>(T[] a) { return a == null ? new T[0] : (T[])a.Clone(); }
+		void Fit<T>(ref T[] a) { if (a.Length > 0) Array.Resize(ref a, _vertices.Length); }
 
 		public Bounds bounds { get; set; }
-		public Vector3[] vertices { get { return Copy(_vertices); } set { _vertices = Copy(value); } }
+		// A new vertex count resizes the other channels the mesh has.
+		public Vector3[] vertices
+		{
+			get { return Copy(_vertices); }
+			set { _vertices = Copy(value); Fit(ref _normals); Fit(ref _uv); Fit(ref _uv1); Fit(ref _colors); }
+		}
 		public Vector3[] normals { get { return Copy(_normals); } set { _normals = Copy(value); } }
 		public Vector2[] uv { get { return Copy(_uv); } set { _uv = Copy(value); } }
 		public Vector2[] uv1 { get { return Copy(_uv1); } set { _uv1 = Copy(value); } }
@@ -104,8 +110,10 @@ namespace UnityEngine
 		}
 
 		// Vertices and normals put through each instance's matrix; uv, uv1 and colors kept when every mesh has them.
+		// An instance without a mesh is left out.
 		public void CombineMeshes(CombineInstance[] combine)
 		{
+			combine = combine.Where(c => c.mesh).ToArray();
 			List<Mesh> meshes = combine.Select(c => c.mesh).ToList();
 			List<int> tris = new List<int>();
 			int offset = 0;
@@ -264,13 +272,15 @@ namespace UnityEngine
 		internal AnimationClip _clip;
 		internal bool _playing;
 		internal double _start;
+		float _speed = 1f, _base;
 
 		public string name { get; internal set; }
 		public bool enabled { get; set; }
 		public int layer { get; set; }
-		public float speed { get; set; } = 1f;
+		// A change of speed keeps the time played so far: speed 0 pauses the clip, 1 resumes it.
+		public float speed { get { return _speed; } set { time = time; _speed = value; } }
 		public float length { get { return _clip.length; } }
-		public float time { get { return (float)((Time._time - _start) * speed); } set { _start = Time._time - (speed == 0f ? 0f : value / speed); } }
+		public float time { get { return _base + (float)(Time._time - _start) * _speed; } set { _base = value; _start = Time._time; } }
 		public float normalizedTime { get { return length == 0f ? 0f : time / length; } set { time = value * length; } }
 	}
 
