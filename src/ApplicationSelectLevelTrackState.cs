@@ -144,7 +144,6 @@ public class ApplicationSelectLevelTrackState : ApplicationBaseState {
         songs.Add( CreateSong( ARTIST, ANDROID_1_HEY_BROTHER ) );
         songs.Add( CreateSong( ARTIST, ANDROID_2_YOU_MAKE_ME ) );
         songs.Add( CreateSong( ARTIST, ANDROID_3_ADDICTED_TO_YOU ) );
-        foreach (iTunesSong song in iTunesObject.Library) songs.Add( song );
         
         _songCount     = songs.Count;
         screen.Clear();

@@ -101,9 +101,9 @@ public class SelectLevelScreen : GUIScreenBase
 	
 	public void Unlock( string pIdentifier )
 	{
-		// Levels are matched by title, so two levels with the same title leave all but the first
-		// locked; an unknown title is ignored.
-		LevelInfo level = _levels.Find( (n)=>n.title == pIdentifier );
+		// Levels are matched by title or scene, so two levels with the same title leave all but the
+		// first locked; an unknown identifier is ignored.
+		LevelInfo level = _levels.Find( (n)=>n.title == pIdentifier || n.scene == pIdentifier );
 		if( level != null )
 		{
 			level.unlocked = true; 

@@ -62,7 +62,6 @@ public class MenuFlowTests : WorldTest
 	public MenuFlowTests()
 	{
 		_levelXIAP = _levelX.IAPIdentifier_Android;
-		iTunesObject.Library.Clear();
 		Transform root = new GameObject("UI Root").AddComponent<UIRoot>().transform;
 		Node(root, "MenuBG");
 		Node(root, "Loading Level").gameObject.AddComponent<UILabel>();
@@ -110,10 +109,9 @@ public class MenuFlowTests : WorldTest
 
 	public override void Dispose()
 	{
-		// What the process keeps: the config asset's level and items, the music plugin's library and song.
+		// What the process keeps: the config asset's level and items, the music plugin's song.
 		_levelX.IAPIdentifier_Android = _levelXIAP;
 		foreach (InventoryItem item in GameConfig.Instance.items) item.level = 0;
-		iTunesObject.Library.Clear();
 		iTunesObject.PlayId = null;
 		base.Dispose();
 	}
@@ -187,27 +185,23 @@ public class MenuFlowTests : WorldTest
 		Assert.True(GameObject.Find("Loading Level").GetComponent<UILabel>().enabled);
 	}
 
-	[Theory]
-	[InlineData(0, "WAKE ME UP", FxLevelXPlayMode.DefaultSong, null)]
-	[InlineData(4, "Song From The Device", FxLevelXPlayMode.iTunes, "device-song-1")]
-	public void ALevelWithCustomTracksListsItsOwnAndTheDevicesSongsAndTheChosenOneGoesOnToShipSelect(int pItem, string pTitle, FxLevelXPlayMode pMode, string pPlayId)
+	[Fact]
+	public void ALevelWithCustomTracksListsItsSongsAndTheChosenOneGoesOnToShipSelect()
 	{
-		iTunesObject.Library.Add(new iTunesSong { Artist = "Someone", Title = "Song From The Device", PersistentID = "device-song-1" });
 		_logic.user.Add(User.Item.world2);
 		ToLevelSelect();
 		Choose(GUIScreenBase.SELECT_LEVEL, 2);
 		Assert.IsType<ApplicationSelectLevelTrackState>(State);
 		Transform grid = _logic.GetScreenByName(GUIScreenBase.SELECT_TRACK).GetComponentInChildren<UIGrid>().transform;
-		Assert.Equal(5, grid.GetComponentsInChildren<SelectTrackMenuItem>().Length);
-		Assert.Equal("SONG FROM THE DEVICE", grid.Find("Item-4").GetComponentInChildren<UILabel>().text);
+		Assert.Equal(4, grid.GetComponentsInChildren<SelectTrackMenuItem>().Length);
 		Assert.False(Element(GUIScreenBase.SELECT_TRACK, "Button-Go").active);
 
-		Click(GUIScreenBase.SELECT_TRACK, "Item-" + pItem);
+		Click(GUIScreenBase.SELECT_TRACK, "Item-0");
 		Click(GUIScreenBase.SELECT_TRACK, "Button-Go");
 		Assert.IsType<ApplicationSelectShipState>(State);
-		Assert.Equal(pTitle, _logic.playerInfo.currentSession.level.track.Title);
-		Assert.Equal(pMode, FxLevelXStart.PlayMode);
-		Assert.Equal(pPlayId, iTunesObject.PlayId);
+		Assert.Equal("WAKE ME UP", _logic.playerInfo.currentSession.level.track.Title);
+		Assert.Equal(FxLevelXPlayMode.DefaultSong, FxLevelXStart.PlayMode);
+		Assert.Null(iTunesObject.PlayId);
 	}
 
 	[Fact]

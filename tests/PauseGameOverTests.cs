@@ -184,8 +184,12 @@ public class PauseGameOverTests : WorldTest
 
 		Assert.IsType<GamePauseState>(State);
 		Assert.True(Screen(GUIScreenBase.PAUSE).isShown);
-		Assert.True(_level.isPaused);
+		Assert.False(Screen(GUIScreenBase.HUD).gameObject.active);
 		Assert.True(_logic.isGamePaused);
+		Assert.True(_level.isPaused);
+		float at = _level.walker.trackPosition;
+		EngineLoop.Frames(10);
+		Assert.Equal(at, _level.walker.trackPosition);
 	}
 
 	[Fact]
@@ -199,8 +203,10 @@ public class PauseGameOverTests : WorldTest
 		Assert.IsType<GamePlayState>(State);
 		Assert.False(Screen(GUIScreenBase.PAUSE).isShown);
 		Assert.True(Screen(GUIScreenBase.HUD).gameObject.active);
-		Assert.False(_level.isPaused);
 		Assert.False(_logic.isGamePaused);
+		float at = _level.walker.trackPosition;
+		EngineLoop.Frames(10);
+		Assert.True(_level.walker.trackPosition > at);
 		Click(GUIScreenBase.HUD, "Button-Pause");
 		Assert.IsType<GamePauseState>(State);
 	}
@@ -217,7 +223,6 @@ public class PauseGameOverTests : WorldTest
 		Assert.Equal(ApplicationBaseState.SCENE_EMPTY, _logic.loadedScene);
 		Assert.Null(_logic.FindLevelReference());
 		Assert.False(Screen(GUIScreenBase.PAUSE).isShown);
-		Assert.False(_logic.isGamePaused);
 	}
 
 	[Fact]
@@ -235,8 +240,10 @@ public class PauseGameOverTests : WorldTest
 		Until(() => State is GamePlayState && Screen(GUIScreenBase.HUD).isShown);
 		Assert.Equal(0, _logic.playerInfo.lives);
 		Assert.Equal(2, Session.hp);
-		Assert.False(_level.isPaused);
 		Assert.Equal(1f, Time.timeScale);
+		float at = _level.walker.trackPosition;
+		EngineLoop.Frames(10);
+		Assert.True(_level.walker.trackPosition > at);
 	}
 
 	[Fact]

@@ -1,7 +1,6 @@
 // Stand-in for the iTunes music-library plugin (iTunesObject, iTunesPlayer, iTunesSong): the device's music library and
 // player. No sound: the player only keeps what it was told (State: "stopped", "playing" or "paused"; the song played).
-// Library is the device's songs, empty until a test fills it; PlayObject is null until one is set.
-using System.Collections.Generic;
+// PlayObject is null until one is set.
 
 public class iTunesSong
 {
@@ -24,7 +23,6 @@ public class iTunesPlayer
 
 public static class iTunesObject
 {
-	public static List<iTunesSong> Library = new List<iTunesSong>();
 	public static string State = "stopped";
 
 	public static string PlayId { get; set; }
