@@ -15,7 +15,12 @@ public class PauseGameOverTests : WorldTest
 	readonly int _mixLimit = GameConfig.Instance.exclusiveMixLimit;
 
 	public PauseGameOverTests() { ResourcePool.Destroy(); }
-	public override void Dispose() { GameConfig.Instance.exclusiveMixLimit = _mixLimit; base.Dispose(); }
+	public override void Dispose()
+	{
+		GameConfig.Instance.exclusiveMixLimit = _mixLimit;
+		Hello.TimeScaleChannels.Reset(); // time may stop in save-me
+		base.Dispose();
+	}
 
 	GameSessionInfo Session { get { return _logic.playerInfo.currentSession; } }
 	IState State { get { return ((StateMachine)typeof(ApplicationLogic).GetField("_statemachine", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_logic)).currentState; } }
@@ -101,11 +106,14 @@ public class PauseGameOverTests : WorldTest
 		Add<MeshRenderer>(model, "Mesh").renderer.sharedMaterial = new Material(null);
 		FxShip fx = model.gameObject.AddComponent<FxShip>();
 		fx.damagedAnimation = model.Find("Damaged").gameObject;
-		fx.leftSmoke = Add<GpuParticles>(model, "Smoke Left").GetComponent<GpuParticles>();
-		fx.rightSmoke = Add<GpuParticles>(model, "Smoke Right").GetComponent<GpuParticles>();
-		fx.leftSmoke.meshes = fx.rightSmoke.meshes = new[] { new GpuParticlesMesh { mesh = new Mesh() } };
-		fx.leftSmoke.forceInterpolations = fx.rightSmoke.forceInterpolations = new GpuParticlesForceInterpolation[0];
-		fx.leftSmoke.rotationInterpolations = fx.rightSmoke.rotationInterpolations = new GpuParticlesRotationInterpolation[0];
+		Add<GpuParticles>(model, "Smoke Left,Smoke Right");
+		foreach (GpuParticles smoke in model.GetComponentsInChildren<GpuParticles>(true)) {
+			smoke.meshes = new[] { new GpuParticlesMesh { mesh = new Mesh() } };
+			smoke.forceInterpolations = new GpuParticlesForceInterpolation[0];
+			smoke.rotationInterpolations = new GpuParticlesRotationInterpolation[0];
+		}
+		fx.leftSmoke = model.Find("Smoke Left").GetComponent<GpuParticles>();
+		fx.rightSmoke = model.Find("Smoke Right").GetComponent<GpuParticles>();
 		fx.healParticle = Add<ParticleSystem>(model, "Heal").GetComponent<ParticleSystem>();
 		foreach (ShipInfo ship in GameConfig.Instance.ships) ship.prefab = model.gameObject;
 
@@ -193,6 +201,19 @@ public class PauseGameOverTests : WorldTest
 	}
 
 	[Fact]
+	public void SendingTheAppToTheBackgroundDuringPlayPausesTheGame()
+	{
+		Play();
+
+		EngineLoop.Pause(true);
+		EngineLoop.Frame();
+
+		Assert.IsType<GamePauseState>(State);
+		Assert.True(Screen(GUIScreenBase.PAUSE).isShown);
+		Assert.True(_level.isPaused);
+	}
+
+	[Fact]
 	public void ResumeGoesBackToPlay()
 	{
 		Play();
@@ -267,11 +288,9 @@ public class PauseGameOverTests : WorldTest
 	public void SaveMesDieGoesToGameOver()
 	{
 		Play(1);
-		Die();
 
-		Click(GUIScreenBase.SAVE_ME, "Button-Die");
+		EndRun(0);
 
-		Until(() => State is GameOverState && Screen(GUIScreenBase.GAME_OVER).isShown);
 		Assert.Equal(ShipControl.LifeState.NOT_ALIVE, _level.shipControl.lifeState);
 		Assert.Equal(1, _logic.playerInfo.lives);
 		Assert.False(Screen(GUIScreenBase.SAVE_ME).isShown);
