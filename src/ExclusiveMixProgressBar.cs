@@ -45,15 +45,7 @@ public class ExclusiveMixProgressBar : MonoBehaviour
 	/// </summary>
 	public void AnimateSliderValue( float pValue, Action pOnComplete = null )
 	{
-		_animate.Set( "slider", new EasyAnimate.State<float>() {
-			startValue 		= _value,
-			endValue 		= pValue,
-			StartTime 		= _animate.Now(),
-			duration 		= ANIMATION_DURATION,
-			interpolator 	= Easing.EaseOutExpo,
-			setter 			= ShowValue,
-			onCompleted 	= pOnComplete
-		} );
+		_animate.ValueFromTo( "slider", _value, pValue, ANIMATION_DURATION, Easing.EaseOutExpo, pOnComplete ).setter = ShowValue;
 	}
 
 	private void ShowValue( float pValue )
