@@ -27,113 +27,6 @@ public class PauseGameOverTests : WorldTest
 	GUIScreenBase Screen(string pName) { return _logic.GetScreenByName(pName); }
 	UILabel Label(string pScreen, string pName) { return Screen(pScreen).SearchElement<UILabel>(pName); }
 
-	// Adds a C on each of the comma-separated paths under pParent, making the nodes on the way.
-	static Transform Add<C>(Transform pParent, string pPaths) where C : Component
-	{
-		Transform t = pParent;
-		foreach (string path in pPaths.Split(',')) {
-			t = pParent;
-			if (path != "") foreach (string part in path.Split('/')) {
-				Transform child = t == null ? null : t.Find(part);
-				if (child == null) { child = new GameObject(part).transform; child.parent = t; }
-				t = child;
-			}
-			if (typeof(C) != typeof(Transform)) t.gameObject.AddComponent<C>();
-		}
-		return t;
-	}
-
-	static Transform Screen<S>(Transform pRoot, string pName, string pLabels, string pButtons, string pSprites = "Sprite") where S : GUIScreenBase
-	{
-		Transform screen = Add<S>(pRoot, pName);
-		Add<UILabel>(screen, pLabels);
-		Add<UIButton>(screen, pButtons);
-		Add<UISprite>(screen, pSprites);
-		return screen;
-	}
-
-	static void BuildGui()
-	{
-		Transform ui = Add<UIRoot>(null, "UI Root");
-		Add<Transform>(ui, "MenuBG");
-		Add<UILabel>(ui, "Loading Level");
-		Add<MenuAudio>(ui, "MenuAudio").GetComponent<MenuAudio>().channel2 = ui.Find("MenuAudio").gameObject.AddComponent<AudioSource>();
-		Add<UnlockScreen>(ui, GUIScreenBase.UNLOCK);
-		Transform shop = Screen<CurrencyShop>(ui, GUIScreenBase.CURRENCY_SHOP, "Label-Title,Error-Text", "Button-Next");
-		for (int i = 1; i <= 5; i++) {
-			Transform package = Add<UILabel>(shop, (i < 5 ? "Token" : "Lives") + " Package Item " + i + "/Creds-Label").parent;
-			Add<UISprite>(package, "Divider,Symbol");
-			Add<UILabel>(Add<UIButton>(package, "Button"), "Button-Label");
-		}
-		Screen<CurrencyBar>(ui, GUIScreenBase.CURRENCY_BAR, "Creds-Title,Creds-Value,Creds-Change,Lives-Title,Lives-Value,Lives-Change", "Button-Buy", "Creds-Symbol,Lives-Symbol");
-		Screen<PauseScreen>(ui, GUIScreenBase.PAUSE, "Label-Paused", "Button-Exit,Button-Resume");
-		Screen<SaveMeScreen>(ui, GUIScreenBase.SAVE_ME, "Label-UseExtraLifeTitle,Label-ExtraLifeCount", "Button-Die,Button-Use");
-		Add<Transform>(Screen<MainMenuScreen>(ui, GUIScreenBase.MAIN_MENU, "Label", "Button-Play,Button-Buy"), "ExclusiveMixProgressBar/Foreground");
-		Transform over = Screen<GameOverScreen>(ui, GUIScreenBase.GAME_OVER, "Label-Level-Title,Label-Ranking-Title,Label-Level-Record,Label-Level-Score,Label-Level-Creds,Label-Level-Record-Value,"
-			+ "Label-Level-Creds-Value,Label-Level-Score-Value,Label-Level-Mix-Value,Label-Mix-Title,Label-Ranking-Info,Label-Facebook-Info",
-			"Button-Exit,Button-Play-Again,Button-Facebook-Login,Button-Facebook-Share", "Sprite-New-Record");
-		Add<ExclusiveMixProgressBar>(Add<Transform>(over, "ExclusiveMixProgressBar/Foreground").parent, "");
-		Transform badges = Add<MeshRenderer>(over, "Medals/Gold,Medals/Silver,Medals/Bronze,Medals/Cool,Medals/Hot").parent;
-		badges.gameObject.active = false;
-		Menu3DMedals medals = badges.gameObject.AddComponent<Menu3DMedals>();
-		medals._badgeGold = badges.Find("Gold"); medals._badgeSilver = badges.Find("Silver"); medals._badgeBronze = badges.Find("Bronze");
-		medals._badgeCool = badges.Find("Cool"); medals._badgeHot = badges.Find("Hot");
-		badges.gameObject.active = true;
-		Transform hud = Screen<HUD>(ui, GUIScreenBase.HUD, "Label-Tutorial,Chains Left,Chain Value,Score Value,Multiplier/Label-Multiplier", "Button-Pause", "Symbol-Multiplier");
-		Add<Transform>(hud, "Combo-Items");
-		Add<Menu3DItemSlot>(Add<UISprite>(hud, "InventoryHolder/Slot/Symbol,InventoryHolder/Slot/Frame").parent, "");
-		Resources.Register("GUI/HUD/Combo Item", Add<UISprite>(null, "Combo Item/Sprite").parent.gameObject);
-	}
-
-	static void BuildLevel()
-	{
-		Transform cam = Add<Camera>(null, "ShipCamera");
-		cam.gameObject.tag = "MainCamera";
-		cam.gameObject.AddComponent<AudioListener>();
-		cam.gameObject.AddComponent<PathCamera>();
-		Add<FxMixer>(cam, "Mixer").GetComponent<FxMixer>().clips = new AudioClip[0];
-		Add<Transform>(null, "Trail Follower").gameObject.tag = "ShipParticleTrailFollower";
-		Add<FxManager>(null, "Fx").GetComponent<FxManager>().fogColors = new[] { Color.white };
-		foreach (string material in new[] { "FxPickupColor", "MusicEffectMaterial", "MusicEffectMaterialNoFog" }) Resources.Register(material, new Material(null));
-		foreach (string pooled in new[] { "Obstacles/DashObstacle", "Obstacles/EnemyA", "Obstacles/VObstacle" }) Resources.Register(pooled, new GameObject(pooled));
-		Resources.Register(Pickup.RESOURCE, Add<Pickup>(null, "Pickup").gameObject);
-
-		Transform model = Add<Transform>(null, "Prefabs/Ship Model");
-		model.parent.gameObject.active = false;
-		Add<Animation>(model, "ShipFXSpeedBoost,ShipFXSlowDown,ShipFXDoubleUp,Damaged");
-		Add<Transform>(model, "ShipDeathExplosion");
-		Add<HelloSequence>(model, "_DeathSequence");
-		Add<MeshRenderer>(model, "Mesh").renderer.sharedMaterial = new Material(null);
-		FxShip fx = model.gameObject.AddComponent<FxShip>();
-		fx.damagedAnimation = model.Find("Damaged").gameObject;
-		Add<GpuParticles>(model, "Smoke Left,Smoke Right");
-		foreach (GpuParticles smoke in model.GetComponentsInChildren<GpuParticles>(true)) {
-			smoke.meshes = new[] { new GpuParticlesMesh { mesh = new Mesh() } };
-			smoke.forceInterpolations = new GpuParticlesForceInterpolation[0];
-			smoke.rotationInterpolations = new GpuParticlesRotationInterpolation[0];
-		}
-		fx.leftSmoke = model.Find("Smoke Left").GetComponent<GpuParticles>();
-		fx.rightSmoke = model.Find("Smoke Right").GetComponent<GpuParticles>();
-		fx.healParticle = Add<ParticleSystem>(model, "Heal").GetComponent<ParticleSystem>();
-		foreach (ShipInfo ship in GameConfig.Instance.ships) ship.prefab = model.gameObject;
-
-		Transform level = Add<Transform>(null, "Level");
-		LevelNode[] nodes = new LevelNode[8];
-		for (int i = 0; i < nodes.Length; i++) {
-			nodes[i] = new GameObject("node").AddComponent<LevelNode>();
-			nodes[i].transform.parent = level;
-			nodes[i].transform.position = new Vector3(Mathf.Cos(i * Mathf.PI / 4), 0, Mathf.Sin(i * Mathf.PI / 4)) * 400;
-		}
-		LevelNode.SetupLinkage(nodes, true);
-		ShipControl control = Add<ShipControl>(Add<PathWalker>(level, "Walker"), "MidPoint/Ship").GetComponent<ShipControl>();
-		AnimationClip[] clips = new AnimationClip[7];
-		for (int i = 0; i < clips.Length; i++) clips[i] = new AnimationClip { name = "clip" + i, length = 1 };
-		control.idle = clips[0]; control.idleDamaged = clips[1]; control.death = clips[2]; control.speedBoost = clips[3];
-		control.damage = clips[4]; control.turnLeft = clips[5]; control.turnRight = clips[6];
-		control.flipCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
-		level.gameObject.AddComponent<Level>();
-	}
-
 	void Until(Func<bool> pDone)
 	{
 		for (int i = 0; i < 3000 && !pDone(); i++) { EngineLoop.Frame(); System.Threading.Thread.Sleep(1); }
@@ -145,9 +38,9 @@ public class PauseGameOverTests : WorldTest
 	{
 		Application.LoadLevelAsync(LevelInfo.WAKE_ME_UP);
 		EngineLoop.Frame();
-		BuildGui();
-		BuildLevel();
-		_logic = Add<ApplicationLogic>(null, "Application Logic").GetComponent<ApplicationLogic>();
+		RunScene.BuildGui();
+		RunScene.BuildLevel();
+		_logic = RunScene.Add<ApplicationLogic>(null, "Application Logic");
 		_logic.loadedScene = LevelInfo.WAKE_ME_UP;
 		_logic.Boot(LevelInfo.WAKE_ME_UP);
 		_logic.user.AddLives(pLives);

@@ -23,114 +23,9 @@ public class RunTests : WorldTest
 
 	public RunTests() { ResourcePool.Destroy(); }
 
-	static GameObject Node(Transform pParent, string pName)
-	{
-		GameObject go = new GameObject(pName);
-		go.transform.parent = pParent;
-		return go;
-	}
-
-	static C Add<C>(Transform pParent, string pName) where C : Component { return Node(pParent, pName).AddComponent<C>(); }
-
-	static void BuildGui()
-	{
-		Transform ui = Node(null, "UI Root").AddComponent<UIRoot>().transform;
-		Add<UnlockScreen>(ui, GUIScreenBase.UNLOCK);
-		Add<CurrencyShop>(ui, GUIScreenBase.CURRENCY_SHOP);
-		Transform bar = Add<CurrencyBar>(ui, GUIScreenBase.CURRENCY_BAR).transform;
-		foreach (string label in new[] { "Creds-Title", "Creds-Value", "Creds-Change", "Lives-Title", "Lives-Value", "Lives-Change" }) Add<UILabel>(bar, label);
-		Add<UISprite>(bar, "Creds-Symbol");
-		Add<UISprite>(bar, "Lives-Symbol");
-		Add<UILabel>(Add<PauseScreen>(ui, GUIScreenBase.PAUSE).transform, "Label-Paused");
-		Transform hud = Add<HUD>(ui, GUIScreenBase.HUD).transform;
-		foreach (string label in new[] { "Label-Tutorial", "Chains Left", "Chain Value", "Score Value" }) Add<UILabel>(hud, label);
-		Add<UILabel>(Node(hud, "Multiplier").transform, "Label-Multiplier");
-		Add<UISprite>(hud, "Symbol-Multiplier");
-		Add<UIButton>(hud, "Button-Pause");
-		Node(hud, "Combo-Items");
-		Transform slot = Node(Node(hud, "InventoryHolder").transform, "Slot").transform;
-		Add<UISprite>(slot, "Symbol");
-		Add<UISprite>(slot, "Frame");
-		slot.gameObject.AddComponent<Menu3DItemSlot>();
-		Node(ui, "MenuBG");
-		MenuAudio audio = Add<MenuAudio>(ui, "MenuAudio");
-		audio.channel2 = audio.gameObject.AddComponent<AudioSource>();
-		Add<UILabel>(ui, "Loading Level");
-		GameObject combo = new GameObject("Combo Item");
-		Add<UISprite>(combo.transform, "Sprite");
-		Resources.Register("GUI/HUD/Combo Item", combo);
-	}
-
-	static P Prefab<P>(string pResource, params string[] pChildren) where P : PathObject
-	{
-		GameObject go = new GameObject(pResource);
-		go.AddComponent<Collider>();
-		foreach (string path in pChildren) {
-			Transform t = go.transform;
-			foreach (string part in path.Split('/')) t = t.Find(part) ?? Node(t, part).transform;
-		}
-		P po = go.AddComponent<P>();
-		Resources.Register(pResource, go);
-		return po;
-	}
-
 	void BuildLevel()
 	{
-		GameObject cam = new GameObject("ShipCamera") { tag = "MainCamera" };
-		cam.AddComponent<Camera>();
-		cam.AddComponent<AudioListener>();
-		cam.AddComponent<PathCamera>();
-		Add<FxMixer>(cam.transform, "Mixer").clips = new AudioClip[0];
-		new GameObject("Trail Follower") { tag = "ShipParticleTrailFollower" };
-		new GameObject("Fx").AddComponent<FxManager>().fogColors = new[] { Color.white };
-		Resources.Register("FxPickupColor", new Material(null));
-		foreach (string material in new[] { "MusicEffectMaterial", "MusicEffectMaterialNoFog" }) Resources.Register(material, new Material(null));
-
-		Prefab<Pickup>(Pickup.RESOURCE, "Body/BlueBody", "Body/RedBody", "Body/GreenBody", "Body/YellowBody");
-		DashObstacle dash = Prefab<DashObstacle>(DashObstacle.RESOURCE);
-		dash.dashSequence = Add<HelloSequence>(dash.transform, "Dash");
-		dash.crashSequence = Add<HelloSequence>(dash.transform, "Crash");
-		EnemyShip enemy = Prefab<EnemyShip>(EnemyShip.RESOURCE, "Body");
-		enemy.killedSequence = Add<HelloSequence>(enemy.transform, "Killed");
-		VObstacle v = Prefab<VObstacle>(VObstacle.RESOURCE);
-		v.deathSequence = Add<HelloSequence>(v.transform, "Death");
-
-		GameObject prefabs = new GameObject("Prefabs");
-		prefabs.active = false;
-		Transform model = Node(prefabs.transform, "Ship Model").transform;
-		foreach (string name in new[] { "ShipFXSpeedBoost", "ShipFXSlowDown", "ShipFXDoubleUp", "Damaged" }) Add<Animation>(model, name);
-		Node(model, "ShipDeathExplosion");
-		Add<MeshRenderer>(model, "Mesh").sharedMaterial = new Material(null);
-		FxShip fx = model.gameObject.AddComponent<FxShip>();
-		fx.damagedAnimation = model.Find("Damaged").gameObject;
-		fx.leftSmoke = Add<GpuParticles>(model, "Smoke Left");
-		fx.rightSmoke = Add<GpuParticles>(model, "Smoke Right");
-		fx.shieldParticle = Add<GpuParticles>(model, "Shield");
-		fx.magnetParticle = Add<GpuParticles>(model, "Magnet");
-		foreach (GpuParticles smoke in model.GetComponentsInChildren<GpuParticles>(true)) {
-			smoke.meshes = new[] { new GpuParticlesMesh { mesh = new Mesh() } };
-			smoke.forceInterpolations = new GpuParticlesForceInterpolation[0];
-			smoke.rotationInterpolations = new GpuParticlesRotationInterpolation[0];
-		}
-		fx.healParticle = Add<ParticleSystem>(model, "Heal");
-		foreach (ShipInfo ship in GameConfig.Instance.ships) ship.prefab = model.gameObject;
-
-		GameObject go = new GameObject("Level");
-		LevelNode[] nodes = new LevelNode[8];
-		for (int i = 0; i < nodes.Length; i++) {
-			nodes[i] = Add<LevelNode>(go.transform, "node");
-			float a = i * Mathf.PI * 2 / nodes.Length;
-			nodes[i].transform.position = new Vector3(Mathf.Cos(a), 0, Mathf.Sin(a)) * 400;
-		}
-		LevelNode.SetupLinkage(nodes, true);
-		Transform walker = Add<PathWalker>(go.transform, "Walker").transform;
-		ShipControl control = Add<ShipControl>(Node(walker, "MidPoint").transform, "Ship");
-		AnimationClip[] clips = new AnimationClip[7];
-		for (int i = 0; i < clips.Length; i++) clips[i] = new AnimationClip { name = "clip" + i, length = 1 };
-		control.idle = clips[0]; control.idleDamaged = clips[1]; control.death = clips[2]; control.speedBoost = clips[3];
-		control.damage = clips[4]; control.turnLeft = clips[5]; control.turnRight = clips[6];
-		control.flipCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
-		Level level = go.AddComponent<Level>();
+		Level level = RunScene.BuildLevel();
 		level.startPosition = 100;	// the ship starts a little into the track
 		foreach (var s in _spawners)
 			level.spawnerEvents.events.Add(new EventNode { nodeType = EventNode.Type.SET_SPAWN_SETTINGS, time = s.time, spawnerSettings = s.setting });
@@ -144,7 +39,7 @@ public class RunTests : WorldTest
 	{
 		Application.LoadLevelAsync(LevelInfo.WAKE_ME_UP);
 		EngineLoop.Frame();
-		BuildGui();
+		RunScene.BuildGui();
 		BuildLevel();
 		new GameObject("Scene Initializer").AddComponent<SceneInitializer>();
 		for (int i = 0; i < 20 && (_logic == null || !_logic.isLoadingLevel); i++) {
