@@ -238,9 +238,7 @@ public class CurrencyBar : GUIScreenBase
 		else
 		{
 			_lives.RefreshChange(0, FindLabel(LIVES_CHANGE));
-			// When the pending changes cancel out, the value label is set to pAmount itself, not
-			// to the running total.
-			_lives.RefreshValue(pAmount, FindLabel(LIVES_VALUE), FindLabel(LIVES_CHANGE), FindSprite(LIVES_SYMBOL), LIVES_MAX);
+			_lives.RefreshValue(_lives.target + pAmount, FindLabel(LIVES_VALUE), FindLabel(LIVES_CHANGE), FindSprite(LIVES_SYMBOL), LIVES_MAX);
 		}
 		_lives.target += pAmount;
 	}
@@ -256,7 +254,7 @@ public class CurrencyBar : GUIScreenBase
 		else
 		{			
 			_creds.RefreshChange(0, FindLabel(CREDS_CHANGE));
-			_creds.RefreshValue(pAmount, FindLabel(CREDS_VALUE), FindLabel(CREDS_CHANGE), FindSprite(CREDS_SYMBOL), CREDS_MAX);
+			_creds.RefreshValue(_creds.target + pAmount, FindLabel(CREDS_VALUE), FindLabel(CREDS_CHANGE), FindSprite(CREDS_SYMBOL), CREDS_MAX);
 		}
 		_creds.target += pAmount;
 	}

@@ -144,8 +144,8 @@ public class FxMixer : MonoBehaviour
             // newest at 0.
             Array.Copy(beatHistory[i], 0, beatHistory[i], 1, lengthHistory - 1);
             beatHistory[i][0] = average;
-            count = Mathf.Clamp(count + 1, 0, lengthHistory);
         }
+        count = Mathf.Clamp(count + 1, 0, lengthHistory);
 
         beatsTarget = Vector3.zero;
 

@@ -105,9 +105,9 @@ public class FxTriangles : MonoBehaviour
                 mtr.Add(swL2Index); mtr.Add(swL1Index); mtr.Add(b1Top);
                 mtr.Add(b1Top); mtr.Add(b1Left); mtr.Add(swL2Index);
                 mtr.Add(swL3Index); mtr.Add(swL4Index); mtr.Add(b1Right);
-                mtr.Add(swL3Index); mtr.Add(b2Top);     mtr.Add(b1Right);
+                mtr.Add(swL4Index); mtr.Add(b2Top);     mtr.Add(b1Right);
                 mtr.Add(swL6Index); mtr.Add(swL5Index); mtr.Add(b2Left);
-                mtr.Add(swL5Index); mtr.Add(b2Left);    mtr.Add(b2Right);
+                mtr.Add(swL6Index); mtr.Add(b2Left);    mtr.Add(b2Right);
             }
 
             // Remember this sample's six indices so the next sample can connect its faces back to

@@ -50,5 +50,6 @@ public class MenuAudio : MonoBehaviour
 
 	public void Play(Effects pEffect)
 	{
+		channel1.PlayOneShot(sources[(int)pEffect]);
 	}	
 }

@@ -73,7 +73,7 @@ public class ShipControl : MonoBehaviour
 	/// </summary>
 	public void Init(ShipInfo pInfo)
 	{
-		_isPaused = false;
+		UnPause();
 		if (_shipInstance != null)
 		{
 			Destroy(_shipInstance.gameObject);

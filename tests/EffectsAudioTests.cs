@@ -81,7 +81,7 @@ public class EffectsAudioTests : WorldTest
 	}
 
 	[Fact]
-	public void TrianglePathMeshHasABorderRingEvery16UnitsAndACopyEvery256()
+	public void TrianglePathMeshHasABorderRingEvery16UnitsWhoseStripsCoverTheirQuadsAndACopyEvery256()
 	{
 		var level = Inactive("Level");
 		level.AddComponent<Level>();
@@ -101,6 +101,32 @@ public class EffectsAudioTests : WorldTest
 		Assert.Equal(3 * (6 * (rings - 1) + 2 * copies), m.triangles.Length);
 		Assert.Equal(new[] { m.vertexCount, m.vertexCount, m.vertexCount }, new[] { m.uv.Length, m.uv1.Length, m.normals.Length });
 		Assert.True(m.triangles.Max() < m.vertexCount);
+		// Each strip's two triangles share the diagonal of its quad (not a rail, six indices back), winding alike.
+		for (int t = 0; t < 6 * (rings - 1); t += 2) {
+			int[] a = m.triangles.Skip(3 * t).Take(3).ToArray(), b = m.triangles.Skip(3 * t + 3).Take(3).ToArray();
+			int[] shared = a.Intersect(b).ToArray();
+			Assert.Equal(4, a.Union(b).Count());
+			Assert.NotEqual(6, Math.Abs(shared[0] - shared[1]));
+			Func<int[], int, int, bool> runs = (tri, from, to) => Enumerable.Range(0, 3).Any(i => tri[i] == from && tri[(i + 1) % 3] == to);
+			Assert.NotEqual(runs(a, shared[0], shared[1]), runs(b, shared[0], shared[1]));
+		}
+	}
+
+	[Fact]
+	public void FxMixerFindsNoBeatInASteadySpectrum()
+	{
+		var mixer = new GameObject("Mixer").AddComponent<FxMixer>();
+		mixer.clips = new[] { new AudioClip { length = 60f } };
+		mixer.StartAudio();
+		mixer.FadeTo(0);
+		mixer.GetComponent<AudioSource>().spectrum = Enumerable.Repeat(0.01f, 1024).ToArray();
+		int beats = 0;
+		Action beat = () => beats++;
+		FxMixer.Low += beat; FxMixer.Mid += beat; FxMixer.High += beat;
+		try { EngineLoop.Frames(100); }
+		finally { FxMixer.Low -= beat; FxMixer.Mid -= beat; FxMixer.High -= beat; }
+
+		Assert.Equal(0, beats);
 	}
 
 	[Fact]

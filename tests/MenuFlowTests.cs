@@ -66,7 +66,10 @@ public class MenuFlowTests : WorldTest
 		Node(root, "MenuBG");
 		Node(root, "Loading Level").gameObject.AddComponent<UILabel>();
 		Transform audio = Node(root, "MenuAudio");
-		audio.gameObject.AddComponent<MenuAudio>().channel2 = audio.gameObject.AddComponent<AudioSource>();
+		MenuAudio menuAudio = audio.gameObject.AddComponent<MenuAudio>();
+		menuAudio.channel1 = audio.gameObject.AddComponent<AudioSource>();
+		menuAudio.channel2 = audio.gameObject.AddComponent<AudioSource>();
+		menuAudio.sources = new[] { new AudioClip(), new AudioClip(), new AudioClip(), new AudioClip() };
 
 		Transform bar = Node(Screen<MainMenuScreen>(root, "MAIN MENU", "", "Button-Play,Button-Buy"), "ExclusiveMixProgressBar");
 		Node(bar, "Foreground");
@@ -305,6 +308,19 @@ public class MenuFlowTests : WorldTest
 	}
 
 	[Fact]
+	public void BuyingEquipmentPlaysTheEquipClipOnTheEffectsChannel()
+	{
+		_logic.EarnCreds(5000);
+		ToEquipment();
+		EngineLoop.Frames(10);
+
+		Click(GUIScreenBase.SELECT_EQUIPMENT, "Item-0");
+		EngineLoop.Frames(30);
+
+		Assert.Same(_logic.menuAudio.sources[(int)MenuAudio.Effects.EQUIP], _logic.menuAudio.channel1.lastOneShot);
+	}
+
+	[Fact]
 	public void BackFromEachMenuRunsTheActionItsStateSet()
 	{
 		_logic.user.Add(User.Item.world2);
@@ -360,6 +376,19 @@ public class MenuFlowTests : WorldTest
 		Back();
 		Assert.False(shop.isShown);
 		Assert.True(_logic.GetScreenByName(GUIScreenBase.MAIN_MENU).gameObject.active);
+	}
+
+	[Fact]
+	public void ChangesThatCancelOutLeaveTheCurrencyBarAtTheTotal()
+	{
+		_logic.EarnCreds(1000);
+		EngineLoop.Frames(60);
+
+		_logic.EarnCreds(450);
+		_logic.ConsumeCreds(450);
+		EngineLoop.Frames(60);
+
+		Assert.Equal(1000.ToString("C0"), ((CurrencyBar)_logic.GetScreenByName(GUIScreenBase.CURRENCY_BAR)).FindLabel("Creds-Value").text);
 	}
 
 	[Fact]

@@ -249,6 +249,27 @@ public class PauseGameOverTests : WorldTest
 	}
 
 	[Fact]
+	public void AfterSaveMeAndPlayAgainASwipeTurnsTheShipInTheNewRun()
+	{
+		Play(1);
+		EndRun(0);
+		EngineLoop.Frames(400);
+
+		Click(GUIScreenBase.GAME_OVER, "Button-Play-Again");
+		Until(() => State is ApplicationSelectEquipmentState && Screen(GUIScreenBase.SELECT_EQUIPMENT).isShown);
+		Click(GUIScreenBase.SELECT_EQUIPMENT, "Button-Go");
+		Until(() => State is GamePlayState && Screen(GUIScreenBase.HUD).isShown);
+		Input.SetTouches(new Touch(1, new Vector2(640, 300), Vector2.zero, TouchPhase.Began));
+		EngineLoop.Frame();
+		Input.SetTouches(new Touch(1, new Vector2(520, 300), new Vector2(-120, 0), TouchPhase.Moved));
+		EngineLoop.Frame();
+		Input.SetTouches();
+		EngineLoop.Frames(60);
+
+		Assert.NotEqual(0f, _level.shipControl.shipRotation);
+	}
+
+	[Fact]
 	public void BackPausesPlayAndResumesThePause()
 	{
 		Play();

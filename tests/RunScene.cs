@@ -68,6 +68,11 @@ public static class RunScene
 		medals._badgeGold = badges.Find("Gold"); medals._badgeSilver = badges.Find("Silver"); medals._badgeBronze = badges.Find("Bronze");
 		medals._badgeCool = badges.Find("Cool"); medals._badgeHot = badges.Find("Hot");
 		badges.gameObject.active = true;
+		Transform equipment = Screen<SelectEquipmentScreen>(ui, GUIScreenBase.SELECT_EQUIPMENT, "Label-Title,Label-Powerup,Label-Description,Label-Upgrade,Label-Button-Upgrade",
+			"Button-Previous,Button-Go,Button-Upgrade", "UpgradeSpot-0,UpgradeSpot-1,UpgradeSpot-2,UpgradeSpot-3,UpgradeSpot-4,Powerup-Creds-Symbol,EquipmentInventoryHolder/Slot/Symbol,EquipmentInventoryHolder/Slot/Frame");
+		AddPaths<Menu3DItemSlot>(equipment, "EquipmentInventoryHolder/Slot");
+		AddPaths<Transform>(equipment, "UpgradeHolder");
+		AddPaths<SwipeMenu>(AddPaths<UIGrid>(equipment, "Swipe-Menu/Grid").parent, "");
 		Transform hud = Screen<HUD>(ui, GUIScreenBase.HUD, "Label-Tutorial,Chains Left,Chain Value,Score Value,Multiplier/Label-Multiplier", "Button-Pause", "Symbol-Multiplier");
 		AddPaths<Transform>(hud, "Combo-Items");
 		AddPaths<Menu3DItemSlot>(AddPaths<UISprite>(hud, "InventoryHolder/Slot/Symbol,InventoryHolder/Slot/Frame").parent, "");

@@ -225,8 +225,15 @@ namespace UnityEngine
 		}
 		public void Pause() { if (_playing && !_paused) { _pausedAt = time; _paused = true; } }
 		public void Stop() { _playing = _paused = false; }
-		public void PlayOneShot(AudioClip clip) { }
-		public void GetSpectrumData(float[] samples, int channel, FFTWindow window) { Array.Clear(samples, 0, samples.Length); }
+		// The clip last played as a one-shot, and the spectrum that GetSpectrumData answers (zeros unless set).
+		public AudioClip lastOneShot { get; private set; }
+		public float[] spectrum { get; set; }
+		public void PlayOneShot(AudioClip clip) { lastOneShot = clip; }
+		public void GetSpectrumData(float[] samples, int channel, FFTWindow window)
+		{
+			Array.Clear(samples, 0, samples.Length);
+			if (spectrum != null) Array.Copy(spectrum, samples, Math.Min(spectrum.Length, samples.Length));
+		}
 	}
 
 	// Alive from Play for its duration.
