@@ -36,4 +36,10 @@ public class FpsDisplay : MonoBehaviour
 			frames = 0;
 		}
 	}
+
+	void OnGUI()
+	{
+		if (show)
+			GUI.Label(new Rect(10, 10, 100, 20), fps.ToString("F1") + " FPS");
+	}
 }

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -11,11 +10,6 @@ using Xunit;
 /// </summary>
 public class EffectsAudioTests : WorldTest
 {
-	static void Set(object o, string field, object value)
-	{
-		o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
-	}
-
 	// Two triangles over the unit square, y up.
 	static Mesh Quad()
 	{

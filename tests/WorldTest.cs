@@ -18,6 +18,12 @@ public abstract class WorldTest : IDisposable
 		foreach (FieldInfo f in typeof(GoogleIABManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic)) f.SetValue(null, null);
 	}
 
+	// Sets an Inspector field (private, serialized) as the scene holds it.
+	protected static void Set(object o, string field, object value)
+	{
+		o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
+	}
+
 	public virtual void Dispose()
 	{
 		EngineLoop.Reset();

@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine): the device and the player around the game. Debug (to the console),
 // Application (no scene files: a load sets the name and, unless additive, destroys what DontDestroyOnLoad did not keep),
 // Screen, Input (set by the host or a test: PressKey, Click, SetTouches), GUI/GUILayout (record what they draw into
-// GUI.Drawn; a Button is true when this frame's click is in its rect), Gizmos, Handheld, Physics (no colliders are
-// simulated), RenderSettings.
+// GUI.Drawn; a Button is true when this frame's click is in its rect), Gizmos (record what they draw into Gizmos.Drawn),
+// Handheld, Physics (no colliders are simulated), RenderSettings.
 using System;
 using System.Collections.Generic;
 
@@ -113,13 +113,14 @@ namespace UnityEngine
 		// What GUI and GUILayout drew during the last frame, a line each: Button "Connect" at x y w h.
 		public static List<string> Drawn { get; private set; } = new List<string>();
 
-		internal static void BeginFrame() { Drawn = new List<string>(); GUILayout._y = 0f; }
+		internal static void BeginFrame() { Drawn = new List<string>(); GUILayout._y = 0f; Gizmos.BeginFrame(); }
 		internal static void Reset() { BeginFrame(); }
 		internal static bool Hit(Rect r) { return Input._click.HasValue && r.Contains(Input._click.Value); }
 
 		static void Draw(string kind, Rect r, string text) { Drawn.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} \"{1}\" at {2:0} {3:0} {4:0} {5:0}", kind, text, r.x, r.y, r.width, r.height)); }
 		public static bool Button(Rect position, string text) { Draw("Button", position, text); return Hit(position); }
 		public static string TextField(Rect position, string text) { Draw("TextField", position, text); return text; }
+		public static void Label(Rect position, string text) { Draw("Label", position, text); }
 	}
 
 	// Controls are stacked from the top left, 200 x 24 each.
@@ -137,10 +138,16 @@ namespace UnityEngine
 
 	public sealed class GUILayoutOption { }
 
+	// There is no scene view: a run sends OnDrawGizmos itself and reads what was drawn, a line each:
+	// Line (x, y, z) to (x, y, z), WireCube (x, y, z) size (x, y, z). Cleared with GUI.Drawn each frame.
 	public sealed class Gizmos
 	{
+		public static List<string> Drawn { get; private set; } = new List<string>();
+
+		internal static void BeginFrame() { Drawn = new List<string>(); }
 		public static Color color { get; set; }
-		public static void DrawLine(Vector3 from, Vector3 to) { }
+		public static void DrawLine(Vector3 from, Vector3 to) { Drawn.Add("Line " + from + " to " + to); }
+		public static void DrawWireCube(Vector3 center, Vector3 size) { Drawn.Add("WireCube " + center + " size " + size); }
 	}
 
 	public sealed class Handheld
