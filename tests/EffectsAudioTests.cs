@@ -96,12 +96,13 @@ public class EffectsAudioTests : WorldTest
 		Assert.Equal(new[] { m.vertexCount, m.vertexCount, m.vertexCount }, new[] { m.uv.Length, m.uv1.Length, m.normals.Length });
 		Assert.True(m.triangles.Max() < m.vertexCount);
 		// Each strip's two triangles share the diagonal of its quad (not a rail, six indices back), winding alike.
+		int[] triangles = m.triangles;
+		Func<int[], int, int, bool> runs = (tri, from, to) => Enumerable.Range(0, 3).Any(i => tri[i] == from && tri[(i + 1) % 3] == to);
 		for (int t = 0; t < 6 * (rings - 1); t += 2) {
-			int[] a = m.triangles.Skip(3 * t).Take(3).ToArray(), b = m.triangles.Skip(3 * t + 3).Take(3).ToArray();
+			int[] a = triangles.Skip(3 * t).Take(3).ToArray(), b = triangles.Skip(3 * t + 3).Take(3).ToArray();
 			int[] shared = a.Intersect(b).ToArray();
 			Assert.Equal(4, a.Union(b).Count());
 			Assert.NotEqual(6, Math.Abs(shared[0] - shared[1]));
-			Func<int[], int, int, bool> runs = (tri, from, to) => Enumerable.Range(0, 3).Any(i => tri[i] == from && tri[(i + 1) % 3] == to);
 			Assert.NotEqual(runs(a, shared[0], shared[1]), runs(b, shared[0], shared[1]));
 		}
 	}
