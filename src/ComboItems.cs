@@ -73,8 +73,8 @@ public class ComboItems {
 	
 	public void ItemAdd(Pickup pItem)
 	{
-		// Takes a free slot now, or waits first-in first-out.
-		if(guiItemPool.Count > 0) {
+		// Takes a free slot now, or waits first-in first-out behind pickups already waiting.
+		if(guiItemPool.Count > 0 && pickupsWaitingToBeProccessed.Count == 0) {
 			ComboItem comboItem  = FetchComboItem();
 			comboItem.Set(pItem);			
 		}
@@ -192,7 +192,9 @@ public class ComboItems {
 		for (int i = 0; i < guiItemsActiveCache.Count; i++)
 		{
 			comboItem = guiItemsActiveCache[i];
-			comboItem.Fail();
+			// An item already playing its success or fail feedback keeps it.
+			if(comboItem.state == ComboItem.ComboStates.ACTIVE)
+				comboItem.Fail();
 			
 		}
 		

@@ -335,8 +335,7 @@ public abstract class GUIScreenBase : MonoBehaviour
     
     protected int GlobalizedInt(string pPhrase)
     {
-        // Convert.ToInt16 throws on text that is not a number or falls outside -32768 to 32767,
-        // then widens the result to int.
-        return Convert.ToInt16(Globalizer.GetLocalizedPhrase(pPhrase));
+        // Convert.ToInt32 throws on text that is not a number or falls outside the int range.
+        return Convert.ToInt32(Globalizer.GetLocalizedPhrase(pPhrase));
     }
 }

@@ -69,9 +69,9 @@ public class GameBaseState : ApplicationBaseState {
 
     protected void SetNextChainItem() {
         session.nextChainItem   = GameConfig.Instance.GetSpawnItem();
-        // The chain length is drawn from the item's own min..max range; with Unity's int Range the
-        // max is excluded.
-        session.nextChain   = UnityEngine.Random.Range(session.nextChainItem.chainRangeMin, session.nextChainItem.chainRangeMax);
+        // The chain length is drawn from the item's own min..max range; Unity's int Range excludes
+        // its upper bound, hence the + 1.
+        session.nextChain   = UnityEngine.Random.Range(session.nextChainItem.chainRangeMin, session.nextChainItem.chainRangeMax + 1);
         _hud.ChainItemCounter   = true;
         _hud.UpdateNextChain( session.nextChain );
     }

@@ -28,8 +28,7 @@ public class TestWalker : MonoBehaviour
 		{
 			node = node.startNode;
 
-			// Uses a fixed rate of 50; the speed field is not read.
-			this._trackPosition += 50 * Time.deltaTime;
+			this._trackPosition += speed * Time.deltaTime;
 
 			Quaternion newr; Vector3 newp;
 			this._path.GetPoint(out newp, out newr, this._trackPosition);
