@@ -66,9 +66,9 @@ public class CurrencyBar : GUIScreenBase
 			if(pLabelValue != null)
 			{
 				// Values above pClampMax show as the maximum with a trailing plus, e.g. 150 lives
-				// with max 99 shows "99+". "C0" uses the current culture's currency format.
-				if( pAmount > pClampMax )	pLabelValue.text = Mathf.Clamp(pAmount, 0, pClampMax).ToString("C0") + "+";
-				else						pLabelValue.text = pAmount.ToString("C0");
+				// with max 99 shows "99+". "N0" groups the digits as the current culture does.
+				if( pAmount > pClampMax )	pLabelValue.text = Mathf.Clamp(pAmount, 0, pClampMax).ToString("N0") + "+";
+				else						pLabelValue.text = pAmount.ToString("N0");
 			}
 			
 			if(pSymbol != null)
@@ -200,15 +200,13 @@ public class CurrencyBar : GUIScreenBase
 	{
 	}
 
-	/// <summary>
-	/// Without an end sequence, HideComplete is never called.
-	/// </summary>
 	protected override void	HideStart ()
 	{
 		if(sequenceEnd != null)
 		{
 			sequenceEnd.Play(HideComplete);
-		}
+		}else
+			HideComplete();
 	}
 
 	public UILabel FindLabel(string pIdentifier)

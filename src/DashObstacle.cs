@@ -15,7 +15,7 @@ public class DashObstacle : PathObject
 	public HelloSequence crashSequence;
 
 	public void InitDashObstacle(Path pPath, float pTrackDistance, float pRadius, Side pSide) {
-		BaseInit(pPath, PoType.OBSTACLE_DASH, pTrackDistance, pRadius, Side.Center, Lane.Center);
+		BaseInit(pPath, PoType.OBSTACLE_DASH, pTrackDistance, pRadius, pSide, Lane.Center);
 		// Sides are spaced 120 degrees apart; side 0 gives 240, side 1 gives 360.
 		_rotation = ((int)side * 120) + 60 + 180;
 		this.isCrashed = this.isDashed = false;

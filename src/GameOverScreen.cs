@@ -253,9 +253,8 @@ public class GameOverScreen : GUIScreenBase {
         // set in Build.
         SetLabel(SearchElement<UILabel>(LEVEL_TITLE_LOGGED_IN), sessionLevel, _colorCYAN);
         SetLabel(SearchElement<UILabel>(LABEL_RECORD_TITLE), GlobalizedString("Game-Over-Record-Title"), _colorWHITE);
-        // "C0" is the currency format with no decimals, so the symbol and separators follow the
-        // current culture.
-        SetLabel(SearchElement<UILabel>(LABEL_RECORD), _scoreData.record.ToString("C0"), _colorCYAN);
+        // "N0" is a whole number whose digit groups follow the current culture.
+        SetLabel(SearchElement<UILabel>(LABEL_RECORD), _scoreData.record.ToString("N0"), _colorCYAN);
         SetLabel(SearchElement<UILabel>(LABEL_SCORE_TITLE), GlobalizedString("Game-Over-Score-Title"), _colorWHITE);
         SetLabel(SearchElement<UILabel>(LABEL_SCORE), "0", _colorWHITE);
         SetLabel(SearchElement<UILabel>(LABEL_CREDS_TITLE), GlobalizedString("Game-Over-Creds-Title"), _colorWHITE);
@@ -287,7 +286,7 @@ public class GameOverScreen : GUIScreenBase {
                 // Since t is 1 minus a 1.3 s timer, it starts at -0.3 and Lerp clamps it to 0, so
                 // the label holds for about 0.3 s before moving.
                 _cachedValue = UpdateValue(_cachedValue, _targetValue, 1 - _counterDuration);
-                SetLabel(SearchElement<UILabel>(LABEL_SCORE), _cachedValue.ToString("C0"), _colorWHITE);
+                SetLabel(SearchElement<UILabel>(LABEL_SCORE), _cachedValue.ToString("N0"), _colorWHITE);
             },
             OnBegin = () => {
                 _cachedValue = 0f;
@@ -296,7 +295,7 @@ public class GameOverScreen : GUIScreenBase {
             },
             OnEnd = () => {
                 _cachedValue = _targetValue;
-                SetLabel(SearchElement<UILabel>(LABEL_SCORE), _cachedValue.ToString("C0"), _colorWHITE);
+                SetLabel(SearchElement<UILabel>(LABEL_SCORE), _cachedValue.ToString("N0"), _colorWHITE);
             },
             CheckComplete = () => _counterDuration <= 0f
         });
@@ -318,7 +317,7 @@ public class GameOverScreen : GUIScreenBase {
                 },
                 OnEnd = () => {
                     _cachedValue = _targetValue;
-                    SetLabel(SearchElement<UILabel>(LABEL_SCORE), _cachedValue.ToString("C0"), _colorWHITE);
+                    SetLabel(SearchElement<UILabel>(LABEL_SCORE), _cachedValue.ToString("N0"), _colorWHITE);
                 },
                 CheckComplete = () => _counterDuration <= 0f
             });
@@ -328,7 +327,7 @@ public class GameOverScreen : GUIScreenBase {
         _chain.Add(new ChainReactionEvent {
             OnUpdate = () => {
                 _cachedValue = UpdateValue(_cachedValue, _targetValue, 1 - _counterDuration);
-                SetLabel(SearchElement<UILabel>(LABEL_CREDS), "+" + _cachedValue.ToString("C0"), _colorWHITE);
+                SetLabel(SearchElement<UILabel>(LABEL_CREDS), "+" + _cachedValue.ToString("N0"), _colorWHITE);
             },
             OnBegin = () => {
                 _cachedValue = 0f;
@@ -337,7 +336,7 @@ public class GameOverScreen : GUIScreenBase {
             },
             OnEnd = () => {
                 _cachedValue = _targetValue;
-                SetLabel(SearchElement<UILabel>(LABEL_CREDS), _cachedValue.ToString("C0"), _colorWHITE);
+                SetLabel(SearchElement<UILabel>(LABEL_CREDS), "+" + _cachedValue.ToString("N0"), _colorWHITE);
             },
             CheckComplete = () => _counterDuration <= 0f
         });

@@ -176,9 +176,8 @@ public class HUD : GUIScreenBase
 				_cachedScore = _targetScore;
 			}
 			
-			// Formatted as currency with no decimals, so the symbol and grouping follow the
-			// current culture.
-			SearchElement<UILabel>("Score Value").text = _cachedScore.ToString("C0");
+			// A whole number, grouped as the current culture groups digits.
+			SearchElement<UILabel>("Score Value").text = _cachedScore.ToString("N0");
 		}
 		
 		if (_comboItemHandler != null)

@@ -1,10 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// The object is turned off in Awake, Start and OnEnable, so re-enabling it switches it straight
-/// back off.
+/// On Android the object is turned off in Awake, Start and OnEnable, so re-enabling it switches it
+/// straight back off. On other platforms it stays as it is.
 /// </summary>
 public class IfAndroidDisable : MonoBehaviour {
+#if UNITY_ANDROID
     void  Awake (){
 		gameObject.SetActiveRecursively(false);
 	}
@@ -16,4 +17,5 @@ public class IfAndroidDisable : MonoBehaviour {
 	void  OnEnable (){
 		gameObject.SetActiveRecursively(false);
 	}
+#endif
 }

@@ -258,7 +258,7 @@ public class Level : MonoBehaviour
 	{
 		this._animate.Set("clearColor",  new EasyAnimate.State<Color> {
 			startValue 	= camera.camera.backgroundColor,
-			endValue 	= pColor * SPEED_CHANGE_DURATION,
+			endValue 	= pColor,
 			StartTime 	= Time.time,
 			duration 	= SPEED_CHANGE_DURATION,
 			setter 		= p => camera.camera.backgroundColor = p,

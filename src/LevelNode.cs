@@ -96,12 +96,12 @@ public class LevelNode : MonoBehaviour
 		LevelNode B = pA.nextNode;	
 
 		if(B != null) {
-			// Catmull-Rom needs the neighbours on both sides, so A needs a previous node and B a
-			// next node.
-			Vector3 P0 = A.previousNode.transform.position;
+			// Catmull-Rom needs the neighbours on both sides; at the ends of an open track the end
+			// node stands in for the missing one.
+			Vector3 P0 = (A.previousNode != null ? A.previousNode : A).transform.position;
 			Vector3 P1 = A.transform.position; 
 			Vector3 P2 = B.transform.position;
-			Vector3 P3 = B.nextNode.transform.position;
+			Vector3 P3 = (B.nextNode != null ? B.nextNode : B).transform.position;
 			
 			pPosition = Spline.CatmullRom(P0, P1, P2, P3, t);
 			

@@ -223,13 +223,13 @@ public class SelectEquipmentScreen : GUIScreenBase
 		UpdateCredsSymbolPosition( SearchElement<UILabel>( LABEL_POWERUP ), SearchElement<UISprite>( POWERUPS_CREDS_SYMBOL ), 60 );
 		
 		// We still have an upgrade left to try lets show the upgrade stuffs
-		if( item.level < GameConfig.Instance.items.Length )
+		if( item.level < _upgradeTree.Length )
 		{
 		
 			SearchElement<Transform>( BUTTON_UPGRADE ).gameObject.SetActiveRecursively( true );
 			SearchElement<Transform>( UPGRADE_HOLDER ).gameObject.SetActiveRecursively( true );
-			// "C0" formats as currency with no decimals using the current culture.
-			SearchElement<UILabel>( LABEL_BUTTON_UPGRADE ).text = GameConfig.Instance.items[ pIndex ].upgradeCost.ToString( "C0" );
+			// "N0" formats a whole number with the current culture's digit groups.
+			SearchElement<UILabel>( LABEL_BUTTON_UPGRADE ).text = GameConfig.Instance.items[ pIndex ].upgradeCost.ToString( "N0" );
 			
 			// Setting positions
 			SearchElement<Transform>( UPGRADE_HOLDER ).gameObject.transform.localPosition = UPGRADE_POSITION;

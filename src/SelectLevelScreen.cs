@@ -241,7 +241,7 @@ public class SelectLevelScreen : GUIScreenBase
 		SetLabel( SearchElement<UILabel>( LABEL_LEVEL ), info.level, activeColor );
 		SetLabel( SearchElement<UILabel>( LABEL_SONG ), info.title, activeColor );
 		SetLabel( recordLabel, "PERSONAL RECORD", activeColor );
-		SetLabel( valueLabel, info.record.ToString( "C0" ), activeColor );
+		SetLabel( valueLabel, info.record.ToString( "N0" ), activeColor );
 
 		
 		// The record caption and value are centred as one row: the caption starts at minus half
@@ -286,7 +286,7 @@ public class SelectLevelScreen : GUIScreenBase
 				SearchElement<UIButton>( BUTTON_BUY_CREDS ).gameObject.SetActiveRecursively( true );
 				SearchElement<UIButton>( BUTTON_BUY_TIER ).gameObject.SetActiveRecursively( false );
 				SearchElement<UIButton>( BUTTON_RESTORE ).gameObject.SetActiveRecursively( false );
-				SearchElement<UILabel>( BUTTON_BUY_CREDS_LABEL ).text = info.cost.ToString( "C0" );
+				SearchElement<UILabel>( BUTTON_BUY_CREDS_LABEL ).text = info.cost.ToString( "N0" );
 			}
 		}
 		

@@ -304,9 +304,9 @@ public class SelectShipScreen : GUIScreenBase {
                 SearchElement<UILabel>(LABEL_SHIP_INFO_2).gameObject.SetActiveRecursively(false);
                 SearchElement<UILabel>(LABEL_SHIP_INFO_3).gameObject.SetActiveRecursively(false);
 
-                // "C0" uses the current culture's currency format with no decimals, so a cost of
-                // 1500 could show as "$1,500" on an en-US device.
-                this.SearchElement<UILabel>(BUTTON_BUY_CREDS_LABEL).text = ship.cost.ToString("C0");
+                // "N0" groups the digits as the current culture does, so a cost of 1500 shows as
+                // "1,500" on an en-US device.
+                this.SearchElement<UILabel>(BUTTON_BUY_CREDS_LABEL).text = ship.cost.ToString("N0");
 
                 AlignTextWithButton(SearchElement<UILabel>(LABEL_SHIP_INFO_1).transform, SearchElement<UIButton>(BUTTON_BUY_CREDS).transform);
             }

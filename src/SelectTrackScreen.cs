@@ -87,8 +87,8 @@ public class SelectTrackScreen : GUIScreenBase {
 
         if (_swipeGrid != null) {
             // Listeners are removed before each item is destroyed, so no handler stays bound to a
-            // destroyed object.
-            foreach(var track in _swipeGrid.GetComponentsInChildren<SelectTrackMenuItem>()){
+            // destroyed object. Inactive items are included, as in EnableInput.
+            foreach(var track in _swipeGrid.GetComponentsInChildren<SelectTrackMenuItem>(true)){
                 RemoveInteractionElementListener(track.gameObject, OnClickTrack);
                 Destroy(track.gameObject);
             }
@@ -168,8 +168,8 @@ public class SelectTrackScreen : GUIScreenBase {
         AddInteractionElementListener (BUTTON_BUY, OnClickButton);
 
         if (_swipeGrid != null) {
-            // Passing true includes inactive items so they get listeners too. The removal loops
-            // use the default and skip inactive items.
+            // Passing true includes inactive items so they get listeners too, as the removal
+            // loops remove them.
             foreach(var track in _swipeGrid.GetComponentsInChildren<SelectTrackMenuItem>(true)){
                 AddInteractionElementListener(track.gameObject, OnClickTrack);
             }
@@ -190,7 +190,7 @@ public class SelectTrackScreen : GUIScreenBase {
         RemoveInteractionElementListener (BUTTON_BUY, OnClickButton);
 
         if (_swipeGrid != null) {
-            foreach(var track in _swipeGrid.GetComponentsInChildren<SelectTrackMenuItem>()){
+            foreach(var track in _swipeGrid.GetComponentsInChildren<SelectTrackMenuItem>(true)){
                 RemoveInteractionElementListener(track.gameObject, OnClickTrack);
             }
         }

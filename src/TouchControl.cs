@@ -82,7 +82,8 @@ public class TouchControl {
 		foreach (Touch touch in Input.touches) {
 			Vector2 fingerPos = ScreenNormalize(touch.position);
 			
-			if (!_area.Contains(fingerPos)) { continue; }
+			// A finger lifted outside the area still ends its drag and swipe.
+			if (!_area.Contains(fingerPos) && touch.phase != TouchPhase.Ended && touch.phase != TouchPhase.Canceled) { continue; }
 			
 			if (touch.phase == TouchPhase.Began && _dragID == -1) {
 				dragStatus = Drag.STARTED;

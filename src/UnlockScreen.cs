@@ -76,9 +76,9 @@ public class UnlockScreen : GUIScreenBase
 
     public void Confirm(int pCreds){
         this.SearchElement<UILabel>(LABEL_TITLE).text = this.GlobalizedString("Unlock-Title");
-        // Amount first, then the localized text, for example 500 becomes "$500" plus the confirm
-        // string in en-US.
-        this.SearchElement<UILabel>(LABEL_INFO).text = pCreds.ToString("C0") + this.GlobalizedString("Unlock-Confirm");
+        // Amount first, then the localized text, for example 500 becomes "500" plus the confirm
+        // string.
+        this.SearchElement<UILabel>(LABEL_INFO).text = pCreds.ToString("N0") + this.GlobalizedString("Unlock-Confirm");
     }
 
     /// <summary>

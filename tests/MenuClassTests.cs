@@ -80,10 +80,10 @@ public class MenuClassTests : WorldTest
 	public void ASwipeFocusesTheNextLevelAndAClickSelectsTheFocusedOne()
 	{
 		ShowSelectLevelScreen();
-		Assert.Equal(10.ToString("C0"), RecordShown);
+		Assert.Equal("10", RecordShown);
 
 		SwipeLeft();
-		Assert.Equal(20.ToString("C0"), RecordShown);
+		Assert.Equal("20", RecordShown);
 		// The menu slid one cell, so the second item stands where the first began.
 		Assert.Equal(-200f, _menu.transform.localPosition.x, 3);
 		_items[1].gameObject.SendMessage("OnClick");
@@ -93,7 +93,7 @@ public class MenuClassTests : WorldTest
 		_selected = null;
 		_items[0].gameObject.SendMessage("OnClick");
 		Assert.Null(_selected);
-		Assert.Equal(10.ToString("C0"), RecordShown);
+		Assert.Equal("10", RecordShown);
 	}
 
 	[Fact]
@@ -105,7 +105,7 @@ public class MenuClassTests : WorldTest
 		SwipeLeft();
 		_items[0].gameObject.SendMessage("OnClick");
 
-		Assert.Equal(10.ToString("C0"), RecordShown);
+		Assert.Equal("10", RecordShown);
 		Assert.Equal(0f, _menu.transform.localPosition.x, 3);
 		Assert.Null(_selected);
 	}

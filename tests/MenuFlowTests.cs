@@ -208,6 +208,22 @@ public class MenuFlowTests : WorldTest
 	}
 
 	[Fact]
+	public void LeavingTheTrackScreenWhileTheShopCoversItClearsItsTracks()
+	{
+		_logic.user.Add(User.Item.world2);
+		ToLevelSelect();
+		Choose(GUIScreenBase.SELECT_LEVEL, 2);
+		Click(GUIScreenBase.CURRENCY_BAR, "Button-Buy");
+
+		EngineLoop.Pause(true);
+		EngineLoop.Pause(false);
+		EngineLoop.Frames(5);
+
+		Assert.IsType<ApplicationSelectLevelState>(State);
+		Assert.Empty(_logic.GetScreenByName(GUIScreenBase.SELECT_TRACK).GetComponentsInChildren<SelectTrackMenuItem>(true));
+	}
+
+	[Fact]
 	public void ALockedLevelIsUnlockedForItsCostOnlyWhenTheCoinsAreEnough()
 	{
 		_levelX.IAPIdentifier_Android = string.Empty;
@@ -215,6 +231,7 @@ public class MenuFlowTests : WorldTest
 		ToLevelSelect();
 		Choose(GUIScreenBase.SELECT_LEVEL, 2);
 		Assert.Equal(Globalizer.GetLocalizedPhrase("Unlock-Broke"), _logic.GetScreenByName(GUIScreenBase.UNLOCK).SearchElement<UILabel>("Label-Info").text);
+		Assert.False(_logic.GetScreenByName(GUIScreenBase.CURRENCY_BAR).gameObject.active); // hidden with no end sequence
 		Click(GUIScreenBase.UNLOCK, "Button-OK");
 		Assert.True(_logic.GetScreenByName(GUIScreenBase.CURRENCY_SHOP).isShown);
 		Assert.Equal(2000, Coins);
@@ -371,8 +388,8 @@ public class MenuFlowTests : WorldTest
 		Assert.Equal(pLives, _logic.playerInfo.lives);
 		EngineLoop.Frames(60);
 		CurrencyBar bar = (CurrencyBar)_logic.GetScreenByName(GUIScreenBase.CURRENCY_BAR);
-		Assert.Equal(pCreds.ToString("C0"), bar.FindLabel("Creds-Value").text);
-		Assert.Equal(pLives.ToString("C0"), bar.FindLabel("Lives-Value").text);
+		Assert.Equal(pCreds.ToString("N0"), bar.FindLabel("Creds-Value").text);
+		Assert.Equal(pLives.ToString("N0"), bar.FindLabel("Lives-Value").text);
 		Back();
 		Assert.False(shop.isShown);
 		Assert.True(_logic.GetScreenByName(GUIScreenBase.MAIN_MENU).gameObject.active);
@@ -388,7 +405,7 @@ public class MenuFlowTests : WorldTest
 		_logic.ConsumeCreds(450);
 		EngineLoop.Frames(60);
 
-		Assert.Equal(1000.ToString("C0"), ((CurrencyBar)_logic.GetScreenByName(GUIScreenBase.CURRENCY_BAR)).FindLabel("Creds-Value").text);
+		Assert.Equal(1000.ToString("N0"), ((CurrencyBar)_logic.GetScreenByName(GUIScreenBase.CURRENCY_BAR)).FindLabel("Creds-Value").text);
 	}
 
 	[Fact]

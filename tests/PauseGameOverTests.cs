@@ -200,8 +200,8 @@ public class PauseGameOverTests : WorldTest
 		Assert.Equal(900, _logic.user.Get(Session.level.backendId));
 		Assert.Equal(1400, _logic.user.TotalScore);
 		EngineLoop.Frames(400);
-		Assert.Equal(900.ToString("C0"), Label(GUIScreenBase.GAME_OVER, "Label-Level-Record-Value").text);
-		Assert.Equal(500f.ToString("C0"), Label(GUIScreenBase.GAME_OVER, "Label-Level-Score-Value").text);
+		Assert.Equal("900", Label(GUIScreenBase.GAME_OVER, "Label-Level-Record-Value").text);
+		Assert.Equal("500", Label(GUIScreenBase.GAME_OVER, "Label-Level-Score-Value").text);
 	}
 
 	[Fact]
@@ -213,7 +213,7 @@ public class PauseGameOverTests : WorldTest
 
 		Assert.Equal(4, _logic.playerInfo.creds);
 		EngineLoop.Frames(400);
-		Assert.Equal(4f.ToString("C0"), Label(GUIScreenBase.GAME_OVER, "Label-Level-Creds-Value").text);
+		Assert.Equal("+4", Label(GUIScreenBase.GAME_OVER, "Label-Level-Creds-Value").text);
 	}
 
 	[Theory]

@@ -250,6 +250,7 @@ public class RunTests : WorldTest
 		Input.SetTouches();
 		Assert.Equal(ShipControl.DashState.DASHING, _level.shipControl.dashState);
 		DashObstacle gate = Spawn<DashObstacle>(T.OBSTACLE_DASH);
+		Assert.Equal(PathObject.Side.SideA, gate.side);
 
 		Hit(gate);
 
@@ -263,6 +264,50 @@ public class RunTests : WorldTest
 
 		Assert.Equal(1, Session.hp);
 		Assert.True(wall.crashSequence.isPlaying);
+	}
+
+	[Fact]
+	public void AFingerLiftedOutsideTheControlAreaLeavesTheNextSwipeToAnotherFinger()
+	{
+		Play();
+		Input.SetTouches(new Touch(1, new Vector2(640, 300), Vector2.zero, TouchPhase.Began));
+		EngineLoop.Frame();
+		Input.SetTouches(new Touch(1, new Vector2(640, 700), new Vector2(0, 400), TouchPhase.Ended));
+		EngineLoop.Frame();
+		Input.SetTouches(new Touch(2, new Vector2(640, 300), Vector2.zero, TouchPhase.Began));
+		EngineLoop.Frame();
+		Input.SetTouches(new Touch(2, new Vector2(640, 420), new Vector2(0, 120), TouchPhase.Moved));
+		EngineLoop.Frame();
+		Input.SetTouches();
+
+		Assert.Equal(ShipControl.DashState.DASHING, _level.shipControl.dashState);
+	}
+
+	[Fact]
+	public void SetClearColorFadesTheCamerasBackgroundToTheColour()
+	{
+		Play();
+
+		_level.SetClearColor(new Color(0.2f, 0.4f, 0.6f));
+		EngineLoop.Frames(30);
+
+		Color shown = _level.camera.camera.backgroundColor;
+		Assert.Equal(0.2f, shown.r, 3);
+		Assert.Equal(0.4f, shown.g, 3);
+		Assert.Equal(0.6f, shown.b, 3);
+	}
+
+	[Fact]
+	public void ATrackLinkedWithoutClosingTheLoopGivesAPathFromItsFirstToItsLastNode()
+	{
+		LevelNode[] nodes = new LevelNode[4];
+		for (int i = 0; i < nodes.Length; i++) {
+			nodes[i] = new GameObject("node").AddComponent<LevelNode>();
+			nodes[i].transform.position = new Vector3(i * 100, 0, 0);
+		}
+		LevelNode.SetupLinkage(nodes);
+
+		Assert.Equal(300f, LevelNode.GetPath(nodes[0], nodes[0].CountTail(), 100).Length(), 1);
 	}
 
 	[Fact]
