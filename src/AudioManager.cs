@@ -207,7 +207,6 @@ MonoBehaviour
 					break;
 
 				case AudioEffectPlayMode.OneShot:
-					source.loop = false;
 					// This also changes the volume of any loop sharing the source, since one-shots
 					// are scaled by the source volume.
 					source.volume = useItunesMusic ? 1.0f : effect.Volume * instance.masterVolume;

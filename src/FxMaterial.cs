@@ -46,7 +46,7 @@ public class FxMaterial : MonoBehaviour
             return;
         }
 
-        // The mesh is edited in place below, so a missing shared mesh must stop here.
+        // The filter's own copy of the mesh is edited below, so a missing shared mesh must stop here.
         if (!meshFilter.sharedMesh)
         {
             Debug.LogWarning(string.Format("Mesh Filter on object '{0}' does not have a mesh on it, can't apply FxMaterial color grading", meshFilter.gameObject.name));
@@ -64,9 +64,9 @@ public class FxMaterial : MonoBehaviour
         switch (this.mode)
         {
             // The stripe enum value is passed as a float for the grading data.
-            case FxGradingMode.Solid: FxMaterialManager.SetSolid(meshFilter.sharedMesh, (float)this.stripe); break;
-            case FxGradingMode.XAxisGradient: FxMaterialManager.SetXAxisGradient(meshFilter.sharedMesh, (float)this.stripe); break;
-            case FxGradingMode.YAxisGradient: FxMaterialManager.SetYAxisGradient(meshFilter.sharedMesh, (float)this.stripe); break;
+            case FxGradingMode.Solid: FxMaterialManager.SetSolid(meshFilter.mesh, (float)this.stripe); break;
+            case FxGradingMode.XAxisGradient: FxMaterialManager.SetXAxisGradient(meshFilter.mesh, (float)this.stripe); break;
+            case FxGradingMode.YAxisGradient: FxMaterialManager.SetYAxisGradient(meshFilter.mesh, (float)this.stripe); break;
         }
 
         if (replaceMaterial)
@@ -112,8 +112,8 @@ public class FxMaterial : MonoBehaviour
     private void UpdateLineUV()
     {
         MeshFilter meshFilter = this.GetComponent<MeshFilter>();
-        // Changes the shared mesh, so every object using that mesh gets the split layout.
-        Mesh mesh = meshFilter.sharedMesh;
+        // Changes the filter's own copy, so other objects using the mesh asset keep theirs.
+        Mesh mesh = meshFilter.mesh;
         Vector3[] sharedVertices = mesh.vertices;
         Color[] sharedColors = mesh.colors;
         // Assumes normals exist for every vertex the triangles index.

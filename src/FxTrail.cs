@@ -35,8 +35,8 @@ public class FxTrail : MonoBehaviour {
 
         GpuParticles gpu = GetComponent<GpuParticles>();
 
-        // The particle rotation takes radians.
-        gpu.rotationInterpolations[0].rotateTo.y = angle * Mathf.Deg2Rad;
+        // The particle rotation takes degrees.
+        gpu.rotationInterpolations[0].rotateTo.y = angle;
 
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
@@ -28,7 +29,7 @@ public class GpuParticlesRotationInterpolation : GpuParticlesBaseInterpolation
     static string ToString(Vector3 v)
     {
         v *= Mathf.Deg2Rad;
-        return string.Format("VEC3({0}, {1}, {2})", v.x, v.y, v.z);
+        return string.Format(CultureInfo.InvariantCulture, "VEC3({0}, {1}, {2})", v.x, v.y, v.z);
     }
 
     public override void AddProperties(int n, List<string> properties)
@@ -237,7 +238,7 @@ public class GpuParticles : MonoBehaviour
                 if(inter.use && !inter.inlineInShader)
                 {
                     ma.SetVector(rotationBeginNames[n], new Vector3(inter.beginAt, inter.endAt, inter.endAt - inter.beginAt));
-                    ma.SetVector(rotationNames[n], inter.rotateTo);
+                    ma.SetVector(rotationNames[n], inter.rotateTo * Mathf.Deg2Rad);
                 }
             }
         }

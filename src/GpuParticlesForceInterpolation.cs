@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -48,6 +49,6 @@ public class GpuParticlesForceInterpolation : GpuParticlesBaseInterpolation
 
 	static string ToString(Vector3 v)
 	{
-		return string.Format("VEC3({0}, {1}, {2})", v.x, v.y, v.z);
+		return string.Format(CultureInfo.InvariantCulture, "VEC3({0}, {1}, {2})", v.x, v.y, v.z);
 	}
 }

@@ -2,6 +2,7 @@ using UnityEngine;
 
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Settings for one fade over a particle's life. n numbers the generated shader names, so n 2 gives
@@ -48,19 +49,19 @@ public class GpuParticlesBaseInterpolation
 	
 	public virtual string GetBegin (int n)
 	{
-		return this.inlineInShader ? beginAt.ToString () : GetBeginEnd (n) + ".x";
+		return this.inlineInShader ? beginAt.ToString (CultureInfo.InvariantCulture) : GetBeginEnd (n) + ".x";
 	}
 	
 	public virtual string GetEnd (int n)
 	{
-		return this.inlineInShader ? endAt.ToString () : GetBeginEnd (n) + ".y";
+		return this.inlineInShader ? endAt.ToString (CultureInfo.InvariantCulture) : GetBeginEnd (n) + ".y";
 	}
 	
 	public virtual string GetDuration (int n)
 	{
 		// When inlined, this is the reciprocal of the span: beginAt 0.2 and endAt 0.7 give 2.
 		// Equal values give Infinity.
-		return this.inlineInShader ? (1.0f / (endAt - beginAt)).ToString () : GetBeginEnd (n) + ".z";
+		return this.inlineInShader ? (1.0f / (endAt - beginAt)).ToString (CultureInfo.InvariantCulture) : GetBeginEnd (n) + ".z";
 	}
 	
 	public virtual void AddProperties (int n, List<string> properties)
@@ -110,19 +111,19 @@ public class GpuParticlesColorInterpolation : GpuParticlesBaseInterpolation
 		
 		if (colorMode != GpuParticlesInterpolationColorMode.FromVertexToColor)
 		{
-			properties.Add ("VEC4 " + GetFrom (n));
+			properties.Add ("VEC4 _Color" + n + "From");
 		}
 		
-		if (colorMode != GpuParticlesInterpolationColorMode.FromColorToColor)
+		if (colorMode != GpuParticlesInterpolationColorMode.FromColorToVertex)
 		{
-			properties.Add ("VEC4 " + GetTo (n));
+			properties.Add ("VEC4 _Color" + n + "To");
 		}
 	}
 	
 	private static string ToString (Color c)
 	{
 		// White gives VEC4(1, 1, 1, 1).
-		return string.Format ("VEC4({0}, {1}, {2}, {3})", c.r, c.g, c.b, c.a);
+		return string.Format (CultureInfo.InvariantCulture, "VEC4({0}, {1}, {2}, {3})", c.r, c.g, c.b, c.a);
 	}
 }
 
@@ -144,12 +145,12 @@ public class GpuParticlesScaleInterpolation : GpuParticlesBaseInterpolation
 	/// </summary>
 	public override string GetFrom (int n)
 	{
-		return inlineInShader ? scaleFrom.ToString () : "_Scale" + n + ".x";
+		return inlineInShader ? scaleFrom.ToString (CultureInfo.InvariantCulture) : "_Scale" + n + ".x";
 	}
 	
 	public override string GetTo (int n)
 	{
-		return inlineInShader ? scaleTo.ToString () : "_Scale" + n + ".y";
+		return inlineInShader ? scaleTo.ToString (CultureInfo.InvariantCulture) : "_Scale" + n + ".y";
 	}
 	
 	public override void AddProperties (int n, List<string> properties)

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -48,13 +50,17 @@ public class EffectsAudioTests : WorldTest
 		split.gameObject.AddComponent<FxSplitMesh>();
 		var grid = Filter(Inactive("Grid"), Quad());
 		grid.gameObject.AddComponent<FxTerrainGrid>();
-		// Lines split the mesh as the grid does; the Y gradient then grades every new vertex.
-		var graded = Filter(Inactive("Graded"), Quad());
+		// Lines split the mesh as the grid does; the Y gradient then grades every new vertex. A solid object on the
+		// same mesh asset grades a copy of its own, and the asset stays as it was.
+		Mesh asset = Quad();
+		var graded = Filter(Inactive("Graded"), asset);
 		var fxMaterial = graded.gameObject.AddComponent<FxMaterial>();
 		Set(fxMaterial, "showLines", true);
 		Set(fxMaterial, "mode", FxGradingMode.YAxisGradient);
 		Set(fxMaterial, "replaceMaterial", false);
-		combined.active = split.gameObject.active = grid.gameObject.active = graded.gameObject.active = true;
+		var solid = Filter(Inactive("Solid"), asset);
+		Set(solid.gameObject.AddComponent<FxMaterial>(), "replaceMaterial", false);
+		combined.active = split.gameObject.active = grid.gameObject.active = graded.gameObject.active = solid.gameObject.active = true;
 		EngineLoop.Frame();
 
 		Mesh m = combined.GetComponent<MeshFilter>().sharedMesh;
@@ -72,6 +78,8 @@ public class EffectsAudioTests : WorldTest
 		Assert.Equal(new[] { 6, 6, 6 }, new[] { m.vertexCount, m.uv.Length, m.uv1.Length });
 		// From the lowest vertex (u 0) to the highest (u 0.125, one column of the grading texture).
 		Assert.Equal(new[] { 0f, 0.125f, 0f, 0.125f, 0.125f, 0f }, m.uv.Select(p => p.x));
+		Assert.Equal(Enumerable.Repeat(1f / 1024f, 4), solid.sharedMesh.uv.Select(p => p.x));
+		Assert.Equal(new[] { 4, 0 }, new[] { asset.vertexCount, asset.uv.Count(p => !p.Equals(Vector2.zero)) });
 	}
 
 	[Fact]
@@ -105,6 +113,47 @@ public class EffectsAudioTests : WorldTest
 			Assert.NotEqual(6, Math.Abs(shared[0] - shared[1]));
 			Assert.NotEqual(runs(a, shared[0], shared[1]), runs(b, shared[0], shared[1]));
 		}
+	}
+
+	[Fact]
+	public void GpuParticlesDeclareWhatTheirShaderReadsAndSendRotationInRadiansAsTheyInlineIt()
+	{
+		var go = Inactive("Particles");
+		var particles = go.AddComponent<GpuParticles>();
+		particles.meshes = new[] { new GpuParticlesMesh { mesh = Quad() } };
+		particles.forceInterpolations = new GpuParticlesForceInterpolation[0];
+		particles.rotationInterpolations = new[] { new GpuParticlesRotationInterpolation { use = true, rotateTo = new Vector3(90, 0, 0) } };
+		go.active = true;
+		EngineLoop.Frame();
+		Assert.Equal(Mathf.PI / 2, go.GetComponent<MeshRenderer>().sharedMaterial.GetVector("_Rotation0").x, 5);
+
+		// Colour to colour declares both ends; colour to vertex (inlined) and vertex to colour their property end.
+		var properties = new List<string>();
+		var colour = new GpuParticlesColorInterpolation();
+		colour.AddProperties(0, properties);
+		colour.colorMode = GpuParticlesInterpolationColorMode.FromColorToVertex;
+		colour.inlineInShader = true;
+		colour.AddProperties(1, properties);
+		colour.colorMode = GpuParticlesInterpolationColorMode.FromVertexToColor;
+		colour.AddProperties(2, properties);
+		Assert.Equal(new[] { "VEC3 _Color0BeginEnd", "VEC4 _Color0From", "VEC4 _Color0To", "VEC3 _Color1BeginEnd", "VEC4 _Color1From",
+			"VEC3 _Color2BeginEnd", "VEC4 _Color2To" }, properties);
+	}
+
+	[Fact]
+	public void InlinedInterpolationsWriteShaderNumbersWithAPointUnderACommaCulture()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try {
+			var colour = new GpuParticlesColorInterpolation { inlineInShader = true, beginAt = 0.25f, endAt = 0.75f, colorTo = new Color(0.5f, 1, 1, 1) };
+			var scale = new GpuParticlesScaleInterpolation { inlineInShader = true, scaleFrom = 1.5f };
+			var force = new GpuParticlesForceInterpolation { inlineInShader = true, force = new Vector3(0.5f, 0, 0) };
+			Assert.Equal(new[] { "0.25", "0.75", "2", "VEC4(0.5, 1, 1, 1)", "1.5", "VEC3(0.5, 0, 0) * " },
+				new[] { colour.GetBegin(0), colour.GetEnd(0), colour.GetDuration(0), colour.GetTo(0), scale.GetFrom(0), force.GetExpressionPrefix(0) });
+			Assert.StartsWith("VEC3(1.57", new GpuParticlesRotationInterpolation { inlineInShader = true, rotateTo = new Vector3(90, 0, 0) }.GetExpressionPrefix(0));
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
 	}
 
 	[Fact]
@@ -232,7 +281,8 @@ public class EffectsAudioTests : WorldTest
 		manager.masterVolume = 0.8f;
 		manager.effects = new[] {
 			new AudioEffect { PlayMode = AudioEffectPlayMode.Loop, Clip = engine, Volume = 0.5f },
-			new AudioEffect { PlayMode = AudioEffectPlayMode.OneShot, Clip = new AudioClip(), Source = 2 } };
+			new AudioEffect { PlayMode = AudioEffectPlayMode.OneShot, Clip = new AudioClip(), Source = 2 },
+			new AudioEffect { PlayMode = AudioEffectPlayMode.OneShot, Clip = new AudioClip() } };
 		EngineLoop.Frame();
 		AudioSource[] sources = go.GetComponentsInChildren<AudioSource>();
 		Assert.Equal(3, sources.Length);
@@ -241,6 +291,8 @@ public class EffectsAudioTests : WorldTest
 		AudioSource source = sources[0];
 		Assert.Same(engine, source.clip);
 		Assert.Equal(0.4f, source.volume, 5);
+		// A one-shot on the loop's source leaves the loop going.
+		AudioManager.Play(AudioEffects.FlipTunnel);
 		EngineLoop.Frames(90);
 		Assert.True(source.isPlaying);
 		AudioManager.Mute();

@@ -43,6 +43,7 @@ namespace UnityEngine
 		T Get<T>(string name) { return _props.TryGetValue(name, out object v) && v is T t ? t : default(T); }
 		public Color GetColor(string propertyName) { return Get<Color>(propertyName); }
 		public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName); }
+		public Vector4 GetVector(string propertyName) { return Get<Vector4>(propertyName); }
 		public void SetColor(string propertyName, Color color) { _props[propertyName] = color; }
 		public void SetFloat(string propertyName, float value) { _props[propertyName] = value; }
 		public void SetVector(string propertyName, Vector4 vector) { _props[propertyName] = vector; }
