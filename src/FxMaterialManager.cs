@@ -105,6 +105,7 @@ public static class FxMaterialManager
 	{
 		// Mesh.uv returns a copy, so the edited array has to be assigned back below.
 		Vector2[] uvs = useUv1 ? m.uv1 : m.uv;
+		Array.Resize(ref uvs, m.vertexCount);
 		for (int i = 0; i < uvs.Length; ++i)
 		{
 			// v is counted from the top. For stripe 2: 1 - (2*8/1024 + 4/1024) = 1 - 20/1024 ≈
@@ -123,9 +124,10 @@ public static class FxMaterialManager
 	
 	public static void SetYAxisGradient(Mesh m, float stripe, bool useUv1)
 	{
-		// uvs is indexed by vertex, so the uv array must be as long as the vertex array.
+		// uvs is indexed by vertex, so the uv array is made as long as the vertex array.
 		Vector2[] uvs = useUv1 ? m.uv1 : m.uv;
 		Vector3[] vertices = m.vertices;
+		Array.Resize(ref uvs, vertices.Length);
 		
 		float max = float.MinValue;
 		float min = float.MaxValue;
@@ -138,7 +140,7 @@ public static class FxMaterialManager
 			min = Mathf.Min(min, y);
 		}
 		
-		float diff = max - min;
+		float diff = Mathf.Max(max - min, float.Epsilon);
 		
 		for (int i = 0; i < vertices.Length; ++i)
 		{
@@ -164,6 +166,7 @@ public static class FxMaterialManager
 	{
 		Vector2[] uvs = useUv1 ? m.uv1 : m.uv;
 		Vector3[] vertices = m.vertices;
+		Array.Resize(ref uvs, vertices.Length);
 		
 		float max = float.MinValue;
 		float min = float.MaxValue;
@@ -176,7 +179,7 @@ public static class FxMaterialManager
 			min = Mathf.Min(min, x);
 		}
 		
-		float diff = max - min;
+		float diff = Mathf.Max(max - min, float.Epsilon);
 		
 		for (int i = 0; i < vertices.Length; ++i)
 		{

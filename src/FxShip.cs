@@ -114,7 +114,7 @@ public class FxShip : MonoBehaviour
 		case PathObject.PoType.BLUE:
 			// Each colour selects a different UV offset into the pickup effect texture; types not
 			// listed keep the previous offset.
-			FxMaterialManager.PickupEffectMaterial.SetVector("_UV", new Vector4(0.2f, -0.2f, 0, 0));
+			FxMaterialManager.PickupEffectMaterial.SetVector("_UV", new Vector4(0.2f, 0.2f, 0, 0));
 			break;
 		case PathObject.PoType.GREEN:
 			FxMaterialManager.PickupEffectMaterial.SetVector("_UV", new Vector4(0.4f, 0.2f, 0, 0));

@@ -141,10 +141,10 @@ public class GpuParticles : MonoBehaviour
     
     public void Awake()
     {
-        m = new Mesh();
+        if (!m) m = new Mesh();
         mf = gameObject.GetComponent<MeshFilter>() == null ? gameObject.AddComponent<MeshFilter>() : gameObject.GetComponent<MeshFilter>();
         mr = gameObject.GetComponent<MeshRenderer>() == null ? gameObject.AddComponent<MeshRenderer>() : gameObject.GetComponent<MeshRenderer>();
-        ma = new Material(shader);
+        if (!ma) ma = new Material(shader);
         
         GenerateMesh();
 
