@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
@@ -28,7 +29,7 @@ public class GpuParticlesRotationInterpolation : GpuParticlesBaseInterpolation
     static string ToString(Vector3 v)
     {
         v *= Mathf.Deg2Rad;
-        return string.Format("VEC3({0}, {1}, {2})", v.x, v.y, v.z);
+        return string.Format(CultureInfo.InvariantCulture, "VEC3({0}, {1}, {2})", v.x, v.y, v.z);
     }
 
     public override void AddProperties(int n, List<string> properties)
@@ -140,10 +141,10 @@ public class GpuParticles : MonoBehaviour
     
     public void Awake()
     {
-        m = new Mesh();
+        if (!m) m = new Mesh();
         mf = gameObject.GetComponent<MeshFilter>() == null ? gameObject.AddComponent<MeshFilter>() : gameObject.GetComponent<MeshFilter>();
         mr = gameObject.GetComponent<MeshRenderer>() == null ? gameObject.AddComponent<MeshRenderer>() : gameObject.GetComponent<MeshRenderer>();
-        ma = new Material(shader);
+        if (!ma) ma = new Material(shader);
         
         GenerateMesh();
 
@@ -237,7 +238,7 @@ public class GpuParticles : MonoBehaviour
                 if(inter.use && !inter.inlineInShader)
                 {
                     ma.SetVector(rotationBeginNames[n], new Vector3(inter.beginAt, inter.endAt, inter.endAt - inter.beginAt));
-                    ma.SetVector(rotationNames[n], inter.rotateTo);
+                    ma.SetVector(rotationNames[n], inter.rotateTo * Mathf.Deg2Rad);
                 }
             }
         }
