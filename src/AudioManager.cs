@@ -207,6 +207,8 @@ MonoBehaviour
 					break;
 
 				case AudioEffectPlayMode.OneShot:
+					// A loop still playing on this source keeps its loop flag.
+					if (!source.isPlaying) source.loop = false;
 					// This also changes the volume of any loop sharing the source, since one-shots
 					// are scaled by the source volume.
 					source.volume = useItunesMusic ? 1.0f : effect.Volume * instance.masterVolume;
