@@ -70,7 +70,7 @@ public class UserTransport : MonoBehaviour {
 	/// <param name="onSuccess">On success.</param>
 	/// <param name="onError">On error.</param>
 	private IEnumerator DoSave(string data, UserTransport.RequestDelegate onSuccess, UserTransport.RequestDelegate onError) {
-		WWW www = new WWW (mServerURL + "?data=" + data + "&hash=" + sha256(data + mSecret));
+		WWW www = new WWW (mServerURL + "?data=" + System.Uri.EscapeDataString (data) + "&hash=" + sha256(data + mSecret));
 		yield return www;
 		HandleResponse (www, onSuccess, onError);
 	}

@@ -90,6 +90,21 @@ public class UserProfileTests : WorldTest
 	}
 
 	[Fact]
+	public void ProfileWhoseBase64HoldsAPlusIsSavedAndLoadedBackWhole()
+	{
+		UserData data = new UserData();
+		data.AccessToken = Token + "~~~"; // '~' (0x7E) makes a '+' in the base64, whatever the keys' order
+		data.Coins = 30;
+		Hashtable saved = null, loaded = null;
+		UserTransport.Save(data, r => saved = r);
+		Until(() => saved != null);
+		UserTransport.Get(data, r => loaded = r);
+		Until(() => loaded != null);
+		Assert.Equal(true, saved["success"]);
+		Assert.Equal(30, Convert.ToInt32(loaded["coins"]));
+	}
+
+	[Fact]
 	public void RefusedTokenIsClearedOnLoadAndTheProfileKeptLocally()
 	{
 		_server.Refuse(Token);

@@ -48,12 +48,12 @@ public class GameServer : IDisposable
 
 	JsonObject Answer(string query)
 	{
-		// Read raw: the base64 data's '+' is not a space here.
+		// Decoded as a web server decodes a query: '+' is a space, %XX the byte XX.
 		Dictionary<string, string> q = new Dictionary<string, string>();
 		foreach (string part in query.TrimStart('?').Split('&'))
 		{
 			int i = part.IndexOf('=');
-			if (i > 0) q[part.Substring(0, i)] = Uri.UnescapeDataString(part.Substring(i + 1));
+			if (i > 0) q[part.Substring(0, i)] = Uri.UnescapeDataString(part.Substring(i + 1).Replace('+', ' '));
 		}
 		JsonObject profile = null;
 		string token;
