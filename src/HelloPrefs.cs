@@ -105,6 +105,9 @@ public static class HelloPrefs
     private static void Load (int pIndex)
     {
         var type = GetType (PlayerPrefs.GetString (_TYPE + pIndex));
+        if (type == null) {
+            return;
+        }
         var saveDataType = type.dataType;
         var saveData = new SaveData
         {
@@ -186,12 +189,15 @@ public static class HelloPrefs
             }
         } else {
             Type saveDataType = typeof(T);
+            if (GetType (saveDataType.Name) == null) {
+                return;
+            }
             saveData = new SaveData
             {
                 key = pKey,
                 saveDataType = saveDataType,
                 data = pValue,
-                index = data.Keys.Count
+                index = PlayerPrefs.GetInt (_COUNT, 0)
             };
             data.Add(pKey, saveData);
         }
@@ -204,8 +210,9 @@ public static class HelloPrefs
         PlayerPrefs.SetString (_KEY + pData.index, pData.key);
         PlayerPrefs.SetString (_DATA + pData.index, GetType(pData.saveDataType.Name).ConvertToString(pData.data));
         PlayerPrefs.SetString (_TYPE + pData.index, pData.saveDataType.Name);
-        // The count is rewritten on every save so that LoadAll knows how many slots to read.
-        PlayerPrefs.SetInt (_COUNT, data.Keys.Count);
+        // The count is rewritten on every save so that LoadAll knows how many slots to read, a
+        // skipped slot included.
+        PlayerPrefs.SetInt (_COUNT, Math.Max (PlayerPrefs.GetInt (_COUNT, 0), pData.index + 1));
     }
 
     private static DataType GetType (string pType)

@@ -1,4 +1,6 @@
+using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 using Hello.ChainReaction;
 using Hello.Collections;
 using UnityEngine;
@@ -65,10 +67,12 @@ public class StateMachineTests : WorldTest
 		Assert.Null(state.TransitionState());
 	}
 
-	// HelloPrefs loads every slot from PlayerPrefs in its static constructor, as at game start.
+	// HelloPrefs loads every slot from PlayerPrefs in its static constructor, as at game start: its copy is dropped and
+	// loaded again (the runtime doesn't run a type initializer twice).
 	static void RestartHelloPrefs()
 	{
-		typeof(HelloPrefs).TypeInitializer.Invoke(null, null);
+		((IDictionary)typeof(HelloPrefs).GetField("data", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+		typeof(HelloPrefs).GetMethod("LoadAll", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
 	}
 
 	[Fact]
@@ -92,6 +96,21 @@ public class StateMachineTests : WorldTest
 		// A key keeps its type: a read or write as another type is refused.
 		Assert.Equal(-1f, HelloPrefs.GetFloat("coins"));
 		HelloPrefs.SetString("coins", "many");
+		Assert.Equal(7, HelloPrefs.GetInt("coins"));
+
+		// A slot that a save stopped before its type was written, then one saved after it: the start skips the first,
+		// and a key added later takes a slot of its own. A value of a type it doesn't keep is refused and takes none.
+		PlayerPrefs.SetString("__KEY_4", "ratio");
+		PlayerPrefs.SetString("__KEY_5", "lives");
+		PlayerPrefs.SetString("__TYPE_5", "Int32");
+		PlayerPrefs.SetString("__DATA_5", "3");
+		PlayerPrefs.SetInt("__FIELD_COUNT", 6);
+		RestartHelloPrefs();
+		HelloPrefs.SetValue("ratio", 0.5);
+		HelloPrefs.SetBool("music", true);
+		RestartHelloPrefs();
+		Assert.Equal(3, HelloPrefs.GetInt("lives"));
+		Assert.True(HelloPrefs.GetBool("music"));
 		Assert.Equal(7, HelloPrefs.GetInt("coins"));
 	}
 
