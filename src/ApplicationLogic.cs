@@ -608,6 +608,7 @@ public class ApplicationLogic : MonoBehaviour {
 			_restoreChain.Dispose();
 			_restoreChain = null;
 		};
+		_restoreChain.Resume();
 		
 	}
 }

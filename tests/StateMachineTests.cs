@@ -166,5 +166,16 @@ public class StateMachineTests : WorldTest
 		chain.Update();
 		chain.Update();
 		Assert.Equal(new[] { "again", "complete" }, log.GetRange(5, 2));
+
+		// Adding to a paused chain leaves it paused until Resume.
+		chain.Pause();
+		chain.AddAction(() => log.Add("held"));
+		chain.Update();
+		chain.Update();
+		Assert.Equal(7, log.Count);
+		chain.Resume();
+		chain.Update();
+		chain.Update();
+		Assert.Equal(new[] { "held", "complete" }, log.GetRange(7, 2));
 	}
 }

@@ -16,6 +16,8 @@ namespace Hello.ChainReaction
 
 		private bool _isRunning = true;
 
+		private bool _isPaused = false;
+
 		public void  Dispose ()
 		{
 			_list.Dispose();
@@ -26,8 +28,9 @@ namespace Hello.ChainReaction
 		public void Add (ChainReactionEvent pEvent)
 		{
 			_list.Add(pEvent);
-			// Adding to a finished chain restarts it, so OnComplete can queue more events.
-			_isRunning = true;
+			// Adding to a finished chain restarts it, so OnComplete can queue more events; a paused
+			// chain waits for Resume.
+			_isRunning = !_isPaused;
 		}
 
 		public void AddDelay (float pTime)
@@ -46,11 +49,13 @@ namespace Hello.ChainReaction
 
 		public void Pause ()
 		{
+			_isPaused = true;
 			_isRunning = false;
 		}
 
 		public void Resume ()
 		{
+			_isPaused = false;
 			_isRunning = true;
 		}
 
