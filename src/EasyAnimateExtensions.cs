@@ -119,7 +119,7 @@ public static class EasyAnimateExtensions
             onCompleted = pOnComplete,
             setter = q => pTarget.localScale = Vector3.Lerp(s, pTargetScale, q)
         };
-        pSelf.Set(pTarget.name + "_translate", animate);
+        pSelf.Set(pTarget.name + "_scale", animate);
         return animate;
     }
 

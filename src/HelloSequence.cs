@@ -142,7 +142,7 @@ public class HelloSequence : MonoBehaviour
         float length = 0.0f;
         length += this.length;
         foreach (HelloSequence child in childSequences) {
-            length += child.RecursiveLength();
+            length = Mathf.Max(length, this.length + child.RecursiveLength());
         }
         return length;
     }

@@ -10,9 +10,10 @@ public class WaitForClickSequence : HelloSequence
     {
         isWaitingForClick = true;
         while (isWaitingForClick) {
-            // Yielding before the check means input from the frame the wait began is not counted.
+            // Yielding before the check means input from the frame the wait began is not counted,
+            // nor a finger still held from it: only a touch that begins counts.
             yield return null;
-            if (Input.GetMouseButtonDown(0) || Input.GetMouseButtonDown(1) || Input.touches.Length > 0) {
+            if (Input.GetMouseButtonDown(0) || Input.GetMouseButtonDown(1) || System.Array.Exists(Input.touches, (t) => t.phase == TouchPhase.Began)) {
                 isWaitingForClick = false;
             }
         }

@@ -34,14 +34,16 @@ public class EasyAnimateTests : WorldTest
 	}
 
 	[Fact]
-	public void SetReplacesTheTweenRunningOnItsChannel()
+	public void SetReplacesTheTweenRunningOnItsChannelWhileAScaleRunsOnItsOwn()
 	{
 		_animate.TranslateTo(_target, new Vector3(4, 0, 0), 0.5f, null, () => _completed++);
 		Run(15);
 		_animate.TranslateTo(_target, new Vector3(0, 8, 0), 0.5f);
+		_animate.ScaleLocalTo(_target, new Vector3(2, 2, 2), 0.5f, null, () => _completed += 10);
 		Run(60);
 		Assert.Equal(new Vector3(0, 8, 0), _target.position);
-		Assert.Equal(0, _completed);
+		Assert.Equal(new Vector3(2, 2, 2), _target.localScale);
+		Assert.Equal(10, _completed);
 	}
 
 	[Fact]

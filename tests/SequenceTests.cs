@@ -48,6 +48,7 @@ public class SequenceTests : WorldTest
 		move.to = new Vector3(0, 4, 0);
 		_root.active = true;
 		Assert.False(_target.active);
+		Assert.Equal(1f, root.RecursiveLength()); // the longest of its children, which start together: the move's
 
 		int completed = 0;
 		root.Play(() => completed++);
@@ -153,7 +154,9 @@ public class SequenceTests : WorldTest
 		MethodInfo message = typeof(WaitForMessageSequence).GetMethod("StopWaitingForMessage", BindingFlags.Instance | BindingFlags.NonPublic);
 
 		chain.Play();
+		Input.SetTouches(new Touch(0, Vector2.zero, Vector2.zero, TouchPhase.Stationary)); // the finger held on from before
 		EngineLoop.Frames(30);
+		Assert.False(wait.isPlaying);
 		Assert.False(_target.active);
 		Input.Click(100, 100);
 		EngineLoop.Frames(2);
