@@ -48,13 +48,13 @@ public class EnableUICameras : HelloSequence {
 	
 	
 	/// <summary>
-	/// Both preview ends show the cameras on, so even the start sample leaves them enabled.
+	/// The start sample shows the cameras off, as Rewind leaves them; the end sample shows them on.
 	/// </summary>
 	protected override void SampleStart()
 	{
 		foreach(UICamera uiCamera in this.uiCameras){
 			if(uiCamera != null){
-				uiCamera.enabled = true;
+				uiCamera.enabled = false;
 			}
 		}
 	}

@@ -12,13 +12,16 @@ public class ScaleFromToTweenSequence : TweenSequenceBase
     #region TweenSequenceBase implementation
 
     /// <summary>
-    /// Target is used before any null check. The multiplication is applied once at Initialize, so
+    /// With no target, Tween warns. The multiplication is applied once at Initialize, so
     /// in relative mode from and to are factors of the starting scale. For example, (2,2,2) on a
     /// scale of 3 gives 6.
     /// </summary>
     protected override void Initialize()
     {
-        this.origin = target.localScale;
+        if (target != null)
+        {
+            this.origin = target.localScale;
+        }
 
         if (this.isRelative)
         {
