@@ -96,7 +96,7 @@ public class SequenceTests : WorldTest
 		UILabel label = new GameObject("Label").AddComponent<UILabel>();
 		label.color = new Color(0, 0, 0, 1);
 		Renderer renderer = new GameObject("Mesh").AddComponent<MeshRenderer>();
-		Material shared = renderer.sharedMaterial = new Material((Shader)null);
+		Material shared = renderer.sharedMaterial = new Material(null);
 		shared.SetColor("_Color", new Color(0, 0, 0, 1));
 
 		PositionToTweenSequence position = Step<PositionToTweenSequence>("Position");
