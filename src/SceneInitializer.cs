@@ -26,7 +26,7 @@ public class SceneInitializer : MonoBehaviour
 
     private void Start()
     {
-        if (this.logic == (UnityEngine.Object)null)
+        if (this.logic == null)
         {
             ApplicationLogic comp = new UnityEngine.GameObject("Application Logic").AddComponent<ApplicationLogic>();
 
@@ -37,7 +37,7 @@ public class SceneInitializer : MonoBehaviour
             else
                 comp.Boot(null);
         }
-        UnityEngine.Object.Destroy((UnityEngine.Object)this.gameObject);
+        UnityEngine.Object.Destroy(this.gameObject);
     }
 
 }
