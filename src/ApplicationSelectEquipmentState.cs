@@ -167,7 +167,7 @@ public class ApplicationSelectEquipmentState : ApplicationBaseState {
                 _logic.ConsumeCreds( pItem.upgradeCost );
                 // The level is capped at 6, so a confirmed buy at level 6 still charges
                 // upgradeCost without raising the level.
-                pItem.level = Mathf.Clamp( pItem.level + 1, 0, 6 );
+                pItem.level = Mathf.Clamp( pItem.level + 1, 0, GameConfig.MAX_INVENTORY_LEVEL );
                 // The new level is stored under the item's backend id, and EnterState reads it
                 // back from there.
                 _logic.playerInfo.user.Add( pItem.backendId, pItem.level );
