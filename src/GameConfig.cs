@@ -26,7 +26,7 @@ public class GameConfig : ScriptableObject
             float height = bottom - top;
             // The control area leaves 12% at each end: it starts at 0.12 and spans 0.88 - 0.12 =
             // 0.76 of the height.
-            return new Rect(0, 0.120f, 1, height);
+            return new Rect(0, top, 1, height);
         }
 
     }
