@@ -217,8 +217,7 @@ public class ApplicationLogic : MonoBehaviour {
 	}
 	
 	public bool hasInternetConnection() {
-		NetworkReachability reachability = Application.internetReachability;
-		if(reachability == NetworkReachability.NotReachable) {
+		if(Application.internetReachability == NetworkReachability.NotReachable) {
 			
 			return false;
 		}

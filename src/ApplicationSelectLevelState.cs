@@ -51,13 +51,11 @@ public class ApplicationSelectLevelState : ApplicationBaseState {
                 // price.
                 level.IAPCost = string.Empty;
                 if (level.IAPIdentifier_PlatformValue != string.Empty) {
-                    string iap = level.IAPIdentifier_PlatformValue;
-                    Hello.Store.IStoreProduct product = _logic.GetProduct(iap);
+                    Hello.Store.IStoreProduct product = _logic.GetProduct(level.IAPIdentifier_PlatformValue);
                     if( product != null ) {
-                        string iapCost = product.formattedPrice;
                         // Colons in the store's formatted price are replaced with commas before
                         // display.
-                        level.IAPCost = iapCost.Replace(":", ",");
+                        level.IAPCost = product.formattedPrice.Replace(":", ",");
                         Debug.Log( "price " + level.IAPCost + " found for " + level.title );
                     }
                 }

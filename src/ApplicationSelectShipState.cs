@@ -28,11 +28,9 @@ public class ApplicationSelectShipState : ApplicationBaseState {
             }
             GameConfig.Instance.ships.ForEach( (ShipInfo pShip) => {
                 if (pShip.IAPIdentifier_PlatformValue != string.Empty) {
-                    string iap = pShip.IAPIdentifier_PlatformValue;
-                    Hello.Store.IStoreProduct product = _logic.GetProduct(iap);
+                    Hello.Store.IStoreProduct product = _logic.GetProduct(pShip.IAPIdentifier_PlatformValue);
                     if( product != null ) {
-                        string iapCost = product.formattedPrice;
-                        pShip.IAPCost = iapCost.Replace(":", ",");
+                        pShip.IAPCost = product.formattedPrice.Replace(":", ",");
                         UnityEngine.Debug.Log( "price " + pShip.IAPCost + " found for " + pShip.title );
                     }
                 }

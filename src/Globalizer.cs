@@ -62,9 +62,8 @@ public class Globalizer
             Debug.LogError("could not load file" + dir);
             return;
         }
-        string jsonData = data.text;
         
-		_dictionary = (Hashtable) JSON.JsonDecode(jsonData);
+		_dictionary = (Hashtable) JSON.JsonDecode(data.text);
 		if (_dictionary == null)
 		{
             Debug.LogError("could not load file" + dir);
