@@ -228,10 +228,10 @@ public class GameConfig : ScriptableObject
         // entry.
         for (int i = 0; i < count; i++)
         {
-            TutorialMessage pTutorialMessage = new TutorialMessage();
-            pTutorialMessage.message = Globalizer.GetLocalizedPhrase("Tutorial-" + i + "-Message");
-            pTutorialMessage.duration = Convert.ToSingle(Globalizer.GetLocalizedPhrase("Tutorial-" + i + "-Time"), CultureInfo.InvariantCulture);
-            messages.Add(pTutorialMessage);
+            TutorialMessage tutorialMessage = new TutorialMessage();
+            tutorialMessage.message = Globalizer.GetLocalizedPhrase("Tutorial-" + i + "-Message");
+            tutorialMessage.duration = Convert.ToSingle(Globalizer.GetLocalizedPhrase("Tutorial-" + i + "-Time"), CultureInfo.InvariantCulture);
+            messages.Add(tutorialMessage);
         }
         tutorialMessages = messages.ToArray();
     }
