@@ -26,7 +26,7 @@ public class GameConfig : ScriptableObject
             float height = bottom - top;
             // The control area leaves 12% at each end: it starts at 0.12 and spans 0.88 - 0.12 =
             // 0.76 of the height.
-            return new Rect(0, 0.120f, 1, height);
+            return new Rect(0, top, 1, height);
         }
 
     }
@@ -228,10 +228,10 @@ public class GameConfig : ScriptableObject
         // entry.
         for (int i = 0; i < count; i++)
         {
-            TutorialMessage pTutorialMessage = new TutorialMessage();
-            pTutorialMessage.message = Globalizer.GetLocalizedPhrase("Tutorial-" + i + "-Message");
-            pTutorialMessage.duration = Convert.ToSingle(Globalizer.GetLocalizedPhrase("Tutorial-" + i + "-Time"), CultureInfo.InvariantCulture);
-            messages.Add(pTutorialMessage);
+            TutorialMessage tutorialMessage = new TutorialMessage();
+            tutorialMessage.message = Globalizer.GetLocalizedPhrase("Tutorial-" + i + "-Message");
+            tutorialMessage.duration = Convert.ToSingle(Globalizer.GetLocalizedPhrase("Tutorial-" + i + "-Time"), CultureInfo.InvariantCulture);
+            messages.Add(tutorialMessage);
         }
         tutorialMessages = messages.ToArray();
     }
