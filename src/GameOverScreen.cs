@@ -152,7 +152,7 @@ public class GameOverScreen : GUIScreenBase {
     /// Rounds after every step, so the intermediate values are always whole numbers.
     /// </summary>
     private float UpdateValue(float pStart, float pEnd, float pTime) {
-        return (float)Mathf.RoundToInt(Mathf.Lerp(pStart, pEnd, pTime));
+        return Mathf.RoundToInt(Mathf.Lerp(pStart, pEnd, pTime));
     }
 
     protected override void UpdateScreen() {

@@ -18,7 +18,7 @@ public class GamePlayState : GameBaseState
 
 	public override void EnterState()
 	{
-		if ((bool)_logic.menuAudio)
+		if (_logic.menuAudio)
 		{
 			_logic.menuAudio.StopMusic();
 			_logic.menuAudio.DisableAudioListener();
@@ -210,7 +210,7 @@ public class GamePlayState : GameBaseState
 			{
 				dashObstacle.isDashed = true;
 			}
-			if ((bool)vObstacle)
+			if (vObstacle)
 			{
 				vObstacle.isCrashed = true;
 			}

@@ -136,7 +136,7 @@ public class LevelNode : MonoBehaviour
 				// i runs to pResolution inclusive so each segment ends at t = 1, the start of the
 				// next node.
 				for(int i = 0; i <= pResolution; ++i) {
-					float t = (float)i/(float)pResolution;
+					float t = (float)i/pResolution;
 					Vector3 p;
 					Quaternion r;
 					GetPositionAndOrientation(out p, out r, firstNode, t);

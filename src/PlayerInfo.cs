@@ -29,7 +29,7 @@ public class PlayerInfo
 	{
 		// This is the score as a fraction of the limit. For example, a score of 500 with a limit
 		// of 2000 gives 0.25, and anything at or above the limit gives 1.
-		get { return Mathf.Clamp01((float)user.TotalScore / (float)GameConfig.Instance.exclusiveMixLimit); }
+		get { return Mathf.Clamp01((float)user.TotalScore / GameConfig.Instance.exclusiveMixLimit); }
 	}
 
 	public void CreateSession()

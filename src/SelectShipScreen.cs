@@ -152,7 +152,7 @@ public class SelectShipScreen : GUIScreenBase {
             SwipeMenuItem swipeMenuItem = componentsInChildren[i];
             swipeMenuItem.Reset();
         }
-        if (this.sequenceBegin != (UnityEngine.Object)null)
+        if (this.sequenceBegin != null)
         {
             this.sequenceBegin.Play(new System.Action(this.ShowComplete));
         }
@@ -184,7 +184,7 @@ public class SelectShipScreen : GUIScreenBase {
             SwipeMenuItem swipeMenuItem = componentsInChildren[i];
             swipeMenuItem.Hide();
         }
-        if (this.sequenceEnd != (UnityEngine.Object)null)
+        if (this.sequenceEnd != null)
         {
             this.sequenceEnd.Play(new System.Action(this.HideComplete));
         }

@@ -26,7 +26,7 @@ public class UnlockScreen : GUIScreenBase
 
     protected override void ShowStart()
     {
-        if (this.sequenceBegin != (UnityEngine.Object)null)
+        if (this.sequenceBegin != null)
         {
             this.sequenceBegin.Play(new System.Action(this.ShowComplete));
         }
@@ -38,7 +38,7 @@ public class UnlockScreen : GUIScreenBase
 
     protected override void HideStart()
     {
-        if (this.sequenceEnd != (UnityEngine.Object)null)
+        if (this.sequenceEnd != null)
         {
             this.sequenceEnd.Play(new System.Action(this.HideComplete));
         }
