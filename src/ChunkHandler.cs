@@ -111,7 +111,7 @@ public class ChunkHandler
 			D.LogError(pResource + "has no PathObject script attached!");
 		
 		// Every spawned object gets the same radius of 10, matching Level.TRIANGLE_RADIUS.
-		float pRadius = 10;
+		float pRadius = Level.TRIANGLE_RADIUS;
 		PathObject spawnObject = null;
 
 		switch(pType) {

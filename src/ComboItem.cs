@@ -174,7 +174,7 @@ public class ComboItem
 			return;
 			
 		_isFocused = true;
-		_tweenScale = TweenScale.Begin( _reference.gameObject, .15f, Vector3.one * SCALE_MAX );
+		_tweenScale = TweenScale.Begin( _reference.gameObject, SCALE_TIME, Vector3.one * SCALE_MAX );
 	}
 	
 	public void UnFocus()
@@ -183,7 +183,7 @@ public class ComboItem
 			return;
 			
 		_isFocused = false;
-		_tweenScale = TweenScale.Begin( _reference.gameObject, .15f, Vector3.one * SCALE_MIN );
+		_tweenScale = TweenScale.Begin( _reference.gameObject, SCALE_TIME, Vector3.one * SCALE_MIN );
 	}
 	
 	private void ResetCachePosition()

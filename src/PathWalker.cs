@@ -61,7 +61,7 @@ public class PathWalker : MonoBehaviour
 		_cachedShip = pShipControl;
 		_cachedShip.Init(pShip);
 
-		chunkHandler.Warmup(_path, 400);
+		chunkHandler.Warmup(_path, Level.SPAWN_DISTANCE);
 	}
 
 	public void BeginTravel(EventPlayer pTrackEvents, EventPlayer pShipEvents, float pStartPosition) {
@@ -90,7 +90,7 @@ public class PathWalker : MonoBehaviour
 	float spawnPosition {
 		get {
 			// Chunks spawn 400 units ahead of the walker.
-			return _walkerPos + 400;
+			return _walkerPos + Level.SPAWN_DISTANCE;
 		}
 	}
 

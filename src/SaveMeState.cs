@@ -103,7 +103,7 @@ public class SaveMeState : ApplicationBaseState
 		animate.Set("speed", new EasyAnimate.State<float>
 		{
 			StartTime = animate.Now(),
-			duration = 0.8f,
+			duration = SLOWDOWN_DURATION,
 			startValue = TimeScaleChannels.GetTimeScale("SaveMeTime"),
 			endValue = pNewSpeed,
 			interpolator = Mathf.Lerp,
