@@ -142,8 +142,7 @@ public class CurrencyShop : GUIScreenBase
 
     private void OnClickButton(GameObject pTarget)
     {
-        string name = pTarget.name;
-        switch (name)
+        switch (pTarget.name)
         {
             case BUTTON_NEXT:
                 if (OnHideShop != null)

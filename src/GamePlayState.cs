@@ -63,8 +63,7 @@ public class GamePlayState : GameBaseState
 	protected void SucceedPickup(Pickup pPickup)
 	{
 		// Score is truncated to int, e.g. multiplier 1.5 gives 150, 1.25 gives 125.
-		float f = 100f * session.GetMultiplier();
-		AddStuff(1, (int)f);
+		AddStuff(1, (int)(100f * session.GetMultiplier()));
 		_hud.ComboItemSuccess(pPickup);
 		LevelEffects.CollideWithValidPickup(pPickup, _level, _logic.playerInfo);
 	}

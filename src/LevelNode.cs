@@ -146,13 +146,11 @@ public class LevelNode : MonoBehaviour
 					lastPoint = p;
 				}
 				
-				float length = totalDistance;
-				
 				subPaths.Add(new Path.SubPath() {
 					node = firstNode,
 					startDistance = startDistance,
 					endDistance = totalDistance,
-					length = length - startDistance
+					length = totalDistance - startDistance
 				});
 			});
 		}

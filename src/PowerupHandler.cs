@@ -55,8 +55,7 @@ public class PowerupHandler {
 			pOnComplete();
 		});
 
-		Tuple<InventoryItem.Type, string> tup = Tuple.Create<InventoryItem.Type, string>(pItem.itmType, animID);
-		activePowers.Add(tup);
+		activePowers.Add(Tuple.Create<InventoryItem.Type, string>(pItem.itmType, animID));
 	}
 
 	/// <summary>

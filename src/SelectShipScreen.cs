@@ -149,8 +149,7 @@ public class SelectShipScreen : GUIScreenBase {
         SwipeMenuItem[] componentsInChildren = this._swipeMenu.GetComponentInChildren<UIGrid>().GetComponentsInChildren<SwipeMenuItem>();
         for (int i = 0; i < componentsInChildren.Length; i++)
         {
-            SwipeMenuItem swipeMenuItem = componentsInChildren[i];
-            swipeMenuItem.Reset();
+            componentsInChildren[i].Reset();
         }
         if (this.sequenceBegin != null)
         {
@@ -168,8 +167,7 @@ public class SelectShipScreen : GUIScreenBase {
         SwipeMenuItem[] componentsInChildren = this._swipeMenu.GetComponentInChildren<UIGrid>().GetComponentsInChildren<SwipeMenuItem>();
         for (int i = 0; i < componentsInChildren.Length; i++)
         {
-            SwipeMenuItem swipeMenuItem = componentsInChildren[i];
-            swipeMenuItem.Show();
+            componentsInChildren[i].Show();
         }
         // On every show, restore is fired for the last ship in the list. This throws if no ship
         // was added.
@@ -181,8 +179,7 @@ public class SelectShipScreen : GUIScreenBase {
         SwipeMenuItem[] componentsInChildren = this._swipeMenu.GetComponentInChildren<UIGrid>().GetComponentsInChildren<SwipeMenuItem>();
         for (int i = 0; i < componentsInChildren.Length; i++)
         {
-            SwipeMenuItem swipeMenuItem = componentsInChildren[i];
-            swipeMenuItem.Hide();
+            componentsInChildren[i].Hide();
         }
         if (this.sequenceEnd != null)
         {

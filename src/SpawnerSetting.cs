@@ -174,8 +174,7 @@ public class SpawnerSetting : ScriptableObject
 			return tvar;
 		}
 
-		Hello.Collections.HelloQueryItem<Variation> finder = variations.Q().FindAll(LevelWithinRange(pLevel));
-		finder.Write(_selection);
+		variations.Q().FindAll(LevelWithinRange(pLevel)).Write(_selection);
 
 		if (_selection.Count == 0) {
 			// Starting at 0 means variations with only negative maxLevel are never chosen by this
