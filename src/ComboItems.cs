@@ -84,20 +84,20 @@ public class ComboItems {
 	
 	private ComboItem FetchComboItem()
 	{
-		ComboItem pComboItem  	= guiItemPool[0];
+		ComboItem comboItem  	= guiItemPool[0];
 		// The oldest free slot is appended to the back of the active order.
 		guiItemPool.RemoveAt(0);
 		
-		guiItemsActive.Add( pComboItem );
-		return pComboItem;
+		guiItemsActive.Add( comboItem );
+		return comboItem;
 	}
 	
 	private PathObject FetchPathObjectInQue()
 	{
-		PathObject pPath = pickupsWaitingToBeProccessed[0];
+		PathObject pathObject = pickupsWaitingToBeProccessed[0];
 		pickupsWaitingToBeProccessed.RemoveAt(0);
 		
-		return pPath;
+		return pathObject;
 	}
 	
 	public void ItemSuccess(PathObject pItem)

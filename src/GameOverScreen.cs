@@ -226,7 +226,7 @@ public class GameOverScreen : GUIScreenBase {
         pLabel.color = pColor;
     }
 
-    public void SetData(PlayerInfo playerInfo, float _previousProgress) {
+    public void SetData(PlayerInfo playerInfo, float pPreviousProgress) {
         bool isLoggedIn = playerInfo.user.IsLoggedIn;
         int record = playerInfo.user.Get(playerInfo.currentSession.level.backendId);
         int score = playerInfo.currentSession.score;
@@ -245,7 +245,7 @@ public class GameOverScreen : GUIScreenBase {
             creds = creds,
             badge = badge,
             total = total,
-            exclusiveMixAlreadyUnlocked = _previousProgress >= 1f,
+            exclusiveMixAlreadyUnlocked = pPreviousProgress >= 1f,
             exclusiveMixProgress = exclusiveMixProgress
         };
 
@@ -277,7 +277,7 @@ public class GameOverScreen : GUIScreenBase {
         }
 
         SearchElement<ExclusiveMixProgressBar>(EXCLUSIVE_MIX_PROGRESSBAR).gameObject.SetActiveRecursively(true);
-        SearchElement<ExclusiveMixProgressBar>(EXCLUSIVE_MIX_PROGRESSBAR).SetSliderValue(_previousProgress);
+        SearchElement<ExclusiveMixProgressBar>(EXCLUSIVE_MIX_PROGRESSBAR).SetSliderValue(pPreviousProgress);
 
         _chain.Add(new ChainReactionEvent {
             OnUpdate = () => {

@@ -89,8 +89,8 @@ public class GamePlayState : GameBaseState
 			}
 		}
 		// The countdown to the next chain reward moves only while a reward item is set.
-		int pNextChain = ((session.nextChainItem == null) ? session.nextChain : (session.nextChain - 1));
-		UpdateStats(session.hp, session.chain + pChain, session.score + pScore, pNextChain);
+		int nextChain = ((session.nextChainItem == null) ? session.nextChain : (session.nextChain - 1));
+		UpdateStats(session.hp, session.chain + pChain, session.score + pScore, nextChain);
 	}
 
 	protected void OnDrivePastPathObject(PathObject pPathObject)
@@ -199,7 +199,7 @@ public class GamePlayState : GameBaseState
 
 	private void HitObstacle(PathObject pPathObject)
 	{
-		bool flag = _level.shipControl.dashState == ShipControl.DashState.DASHING;
+		bool isDashing = _level.shipControl.dashState == ShipControl.DashState.DASHING;
 		DashObstacle dashObstacle = pPathObject as DashObstacle;
 		VObstacle vObstacle = pPathObject as VObstacle;
 		EnemyShip enemyShip = pPathObject as EnemyShip;
@@ -218,7 +218,7 @@ public class GamePlayState : GameBaseState
 		{
 			// Dash obstacles are passed safely only while dashing; enemy ships are killed while
 			// dashing and hurt otherwise.
-			if (flag)
+			if (isDashing)
 			{
 				dashObstacle.isDashed = true;
 				LevelEffects.DashObject(pPathObject, _level, _logic.playerInfo);
@@ -236,8 +236,8 @@ public class GamePlayState : GameBaseState
 		}
 		else if (enemyShip != null)
 		{
-			enemyShip.isKilled = flag;
-			if (!flag)
+			enemyShip.isKilled = isDashing;
+			if (!isDashing)
 			{
 				TakeDamage(10);
 				LevelEffects.CollideWithObstacleEffects(pPathObject, _level, _logic.playerInfo);
