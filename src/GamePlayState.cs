@@ -18,7 +18,7 @@ public class GamePlayState : GameBaseState
 
 	public override void EnterState()
 	{
-		if ((bool)_logic.menuAudio)
+		if (_logic.menuAudio)
 		{
 			_logic.menuAudio.StopMusic();
 			_logic.menuAudio.DisableAudioListener();
@@ -63,8 +63,7 @@ public class GamePlayState : GameBaseState
 	protected void SucceedPickup(Pickup pPickup)
 	{
 		// Score is truncated to int, e.g. multiplier 1.5 gives 150, 1.25 gives 125.
-		float f = 100f * session.GetMultiplier();
-		AddStuff(1, (int)f);
+		AddStuff(1, (int)(100f * session.GetMultiplier()));
 		_hud.ComboItemSuccess(pPickup);
 		LevelEffects.CollideWithValidPickup(pPickup, _level, _logic.playerInfo);
 	}
@@ -90,8 +89,8 @@ public class GamePlayState : GameBaseState
 			}
 		}
 		// The countdown to the next chain reward moves only while a reward item is set.
-		int pNextChain = ((session.nextChainItem == null) ? session.nextChain : (session.nextChain - 1));
-		UpdateStats(session.hp, session.chain + pChain, session.score + pScore, pNextChain);
+		int nextChain = ((session.nextChainItem == null) ? session.nextChain : (session.nextChain - 1));
+		UpdateStats(session.hp, session.chain + pChain, session.score + pScore, nextChain);
 	}
 
 	protected void OnDrivePastPathObject(PathObject pPathObject)
@@ -200,7 +199,7 @@ public class GamePlayState : GameBaseState
 
 	private void HitObstacle(PathObject pPathObject)
 	{
-		bool flag = _level.shipControl.dashState == ShipControl.DashState.DASHING;
+		bool isDashing = _level.shipControl.dashState == ShipControl.DashState.DASHING;
 		DashObstacle dashObstacle = pPathObject as DashObstacle;
 		VObstacle vObstacle = pPathObject as VObstacle;
 		EnemyShip enemyShip = pPathObject as EnemyShip;
@@ -210,7 +209,7 @@ public class GamePlayState : GameBaseState
 			{
 				dashObstacle.isDashed = true;
 			}
-			if ((bool)vObstacle)
+			if (vObstacle)
 			{
 				vObstacle.isCrashed = true;
 			}
@@ -219,7 +218,7 @@ public class GamePlayState : GameBaseState
 		{
 			// Dash obstacles are passed safely only while dashing; enemy ships are killed while
 			// dashing and hurt otherwise.
-			if (flag)
+			if (isDashing)
 			{
 				dashObstacle.isDashed = true;
 				LevelEffects.DashObject(pPathObject, _level, _logic.playerInfo);
@@ -237,8 +236,8 @@ public class GamePlayState : GameBaseState
 		}
 		else if (enemyShip != null)
 		{
-			enemyShip.isKilled = flag;
-			if (!flag)
+			enemyShip.isKilled = isDashing;
+			if (!isDashing)
 			{
 				TakeDamage(10);
 				LevelEffects.CollideWithObstacleEffects(pPathObject, _level, _logic.playerInfo);
