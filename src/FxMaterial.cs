@@ -74,8 +74,8 @@ public class FxMaterial : MonoBehaviour
             if (uniqueMaterial)
             {
                 //Unique stuff
-                float rowOffset = ((float)uniqueRow) * 128f * (1f / 1024f) + (1f / 1024f);
-                float columnOffset = ((float)uniqueCol) * 128f * (1f / 1024f) + (1f / 1024f);
+                float rowOffset = uniqueRow * 128f * (1f / 1024f) + (1f / 1024f);
+                float columnOffset = uniqueCol * 128f * (1f / 1024f) + (1f / 1024f);
                 if (showLines)
                 {
                     // Assigning sharedMaterial keeps this new material from being copied again on
