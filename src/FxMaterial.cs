@@ -74,8 +74,8 @@ public class FxMaterial : MonoBehaviour
             if (uniqueMaterial)
             {
                 //Unique stuff
-                float rowOffset = uniqueRow * 128f * (1f / 1024f) + (1f / 1024f);
-                float columnOffset = uniqueCol * 128f * (1f / 1024f) + (1f / 1024f);
+                float rowOffset = uniqueRow * FxMaterialManager.GradingTextureRowHeight * FxMaterialManager.GradingTexturePixelSize + FxMaterialManager.GradingTexturePixelSize;
+                float columnOffset = uniqueCol * FxMaterialManager.GradingTextureColumnWidth * FxMaterialManager.GradingTexturePixelSize + FxMaterialManager.GradingTexturePixelSize;
                 if (showLines)
                 {
                     // Assigning sharedMaterial keeps this new material from being copied again on
