@@ -14,8 +14,8 @@ public static class LevelEffects
 		if(!FxRocketBall.Override) {
 			// Spread and speed each grow by 0.1 per chain up to +10; for example a chain of 30
 			// gives 6 + 3 = 9 spread.
-			FxRocketBall.Spread = 6 + Mathf.Clamp(pStats.currentSession.chain * 0.1f, 0, 10);
-			FxRocketBall.Speed = 5 + Mathf.Clamp(pStats.currentSession.chain * 0.1f, 0, 10);
+			FxRocketBall.Spread = FxRocketBall.SPREAD_BASE + Mathf.Clamp(pStats.currentSession.chain * 0.1f, 0, 10);
+			FxRocketBall.Speed = FxRocketBall.SPEED_BASE + Mathf.Clamp(pStats.currentSession.chain * 0.1f, 0, 10);
 		}
 	}
 	
