@@ -7,15 +7,15 @@ public static class TextureExtensions
 {
     public static void Fill(this Texture2D pSelf, Func<int,int,Color> pColorFunc)
     {
-        int k = pSelf.width;
-        int m = pSelf.height;
+        int width = pSelf.width;
+        int height = pSelf.height;
         // Pixels are filled row by row from y = 0, which SetPixels treats as the bottom row. A
         // zero width or height produces an empty array and no division.
-        Color[] colors = new Color[k * m];
+        Color[] colors = new Color[width * height];
         for(int i = 0; i < colors.Length; i++)
         {
-            int x = i % k;
-            int y = i / k;
+            int x = i % width;
+            int y = i / width;
             colors[i] = pColorFunc.Invoke(x, y);
         }
         pSelf.SetPixels(colors);
