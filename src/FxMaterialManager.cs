@@ -311,12 +311,12 @@ public static class FxMaterialManager
 		MusicFxMaterial.SetFloat("_GradingColumnOffset", columnOffset);
 		MusicFxMaterial.SetFloat("_GlobalPower", 8.0f);
 		// The music materials pulse with the mixer's smoothed beat vector every frame.
-		MusicFxMaterial.SetVector("_TwitchScale", (Vector4)FxMixer.Beats);
+		MusicFxMaterial.SetVector("_TwitchScale", FxMixer.Beats);
 		
 		MusicFxNoFogMaterial.SetFloat("_GradingRowOffset", rowOffset);
 		MusicFxNoFogMaterial.SetFloat("_GradingColumnOffset", columnOffset);
 		MusicFxNoFogMaterial.SetFloat("_GlobalPower", 8.0f);
-		MusicFxNoFogMaterial.SetVector("_TwitchScale", (Vector4)FxMixer.Beats);
+		MusicFxNoFogMaterial.SetVector("_TwitchScale", FxMixer.Beats);
 	}
 
     /// <summary>
