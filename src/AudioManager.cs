@@ -64,7 +64,7 @@ MonoBehaviour
 			
 		// A newer manager replaces the old one, so the static methods follow the latest scene's
 		// manager.
-		if ( (bool)instance && !object.ReferenceEquals(instance, this))
+		if ( instance && !object.ReferenceEquals(instance, this))
 		{
 			D.Log( string.Format("AudioManager: Destroying old instance '{0}'", instance ));
 			Destroy(instance);
