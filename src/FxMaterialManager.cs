@@ -309,13 +309,13 @@ public static class FxMaterialManager
 		
 		MusicFxMaterial.SetFloat("_GradingRowOffset", rowOffset);
 		MusicFxMaterial.SetFloat("_GradingColumnOffset", columnOffset);
-		MusicFxMaterial.SetFloat("_GlobalPower", 8.0f);
+		MusicFxMaterial.SetFloat("_GlobalPower", MusicEffect.GlobalBouncePower);
 		// The music materials pulse with the mixer's smoothed beat vector every frame.
 		MusicFxMaterial.SetVector("_TwitchScale", FxMixer.Beats);
 		
 		MusicFxNoFogMaterial.SetFloat("_GradingRowOffset", rowOffset);
 		MusicFxNoFogMaterial.SetFloat("_GradingColumnOffset", columnOffset);
-		MusicFxNoFogMaterial.SetFloat("_GlobalPower", 8.0f);
+		MusicFxNoFogMaterial.SetFloat("_GlobalPower", MusicEffect.GlobalBouncePower);
 		MusicFxNoFogMaterial.SetVector("_TwitchScale", FxMixer.Beats);
 	}
 
