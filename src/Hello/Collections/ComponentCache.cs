@@ -13,7 +13,7 @@ namespace Hello.Collections
 
         public void CreateCache<T>(T[] pList) where T : Component
         {
-            _caches[typeof(T)] = pList as Component[];
+            _caches[typeof(T)] = pList;
         }
 
         public T[] GetCache<T>() where T : Component
@@ -27,7 +27,7 @@ namespace Hello.Collections
             }
 
             // A miss stores an empty array, so later lookups for the type hit the cache.
-            _list = new T[0] as Component[];
+            _list = new T[0];
             _caches.Add(_type, _list);
 
             return _list as T[];

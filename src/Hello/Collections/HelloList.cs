@@ -192,7 +192,7 @@ namespace Hello.Collections
 
                 for (int i = 1; i < size; ++i)
                 {
-                    if ((comparer as Comparison<T>)(_buffer[i - 1], _buffer[i]) > 0)
+                    if (comparer(_buffer[i - 1], _buffer[i]) > 0)
                     {
                         T temp = _buffer[i];
                         _buffer[i] = _buffer[i - 1];
