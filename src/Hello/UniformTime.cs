@@ -23,8 +23,7 @@ namespace Hello
             // Elapsed ticks since the last Reset, turned into seconds by multiplying by the
             // reciprocal of the tick frequency.
             long cur = Stopwatch.GetTimestamp() - start;
-            float time = cur * freq;
-            return time;
+            return cur * freq;
         } //Time()
 
 
