@@ -11,7 +11,7 @@ namespace Hello
     public static class UniformTime
     {
         static long start;
-        static float freq;
+        static float secondsPerTick;
 
         static UniformTime()
         {
@@ -23,7 +23,7 @@ namespace Hello
             // Elapsed ticks since the last Reset, turned into seconds by multiplying by the
             // reciprocal of the tick frequency.
             long cur = Stopwatch.GetTimestamp() - start;
-            return cur * freq;
+            return cur * secondsPerTick;
         } //Time()
 
 
@@ -33,7 +33,7 @@ namespace Hello
             start = Stopwatch.GetTimestamp();
             // Precomputed reciprocal of the tick rate; float precision drops as elapsed time
             // grows.
-            freq = 1 / (float)Stopwatch.Frequency;
+            secondsPerTick = 1 / (float)Stopwatch.Frequency;
         } //Reset()
     } //class 
 } //ns
