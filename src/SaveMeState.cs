@@ -15,7 +15,7 @@ public class SaveMeState : ApplicationBaseState
 
 	private EasyAnimate animate;
 
-	private global::Hello.ChainReaction.ChainReaction chainMachine;
+	private Hello.ChainReaction.ChainReaction chainMachine;
 
 	public SaveMeState(ApplicationLogic pLogic, HUD pHud, Level pLevel)
 		: base(pLogic)
@@ -23,7 +23,7 @@ public class SaveMeState : ApplicationBaseState
 		_level = pLevel;
 		_hud = pHud;
 		animate = new EasyAnimate(() => UniformTime.Time());
-		chainMachine = new global::Hello.ChainReaction.ChainReaction();
+		chainMachine = new Hello.ChainReaction.ChainReaction();
 	}
 
 	protected override void UpdateState()
@@ -37,7 +37,7 @@ public class SaveMeState : ApplicationBaseState
 		_level.Pause();
 		_hud.playerInventory.Pause();
 		// The dialogue opens only after the 0.8 second slowdown to time scale 0 has finished.
-		chainMachine.Add(new global::Hello.ChainReaction.ChainReactionEvent
+		chainMachine.Add(new Hello.ChainReaction.ChainReactionEvent
 		{
 			OnBegin = delegate
 			{
@@ -45,7 +45,7 @@ public class SaveMeState : ApplicationBaseState
 			},
 			CheckComplete = () => !animate.IsAnimating()
 		});
-		chainMachine.Add(new global::Hello.ChainReaction.ChainReactionEvent
+		chainMachine.Add(new Hello.ChainReaction.ChainReactionEvent
 		{
 			OnBegin = ShowSaveMeDialogue
 		});
@@ -117,8 +117,8 @@ public class SaveMeState : ApplicationBaseState
 	private void Revive()
 	{
 		// A fresh chain drops any events still pending from the slowdown.
-		chainMachine = new global::Hello.ChainReaction.ChainReaction();
-		chainMachine.Add(new global::Hello.ChainReaction.ChainReactionEvent
+		chainMachine = new Hello.ChainReaction.ChainReaction();
+		chainMachine.Add(new Hello.ChainReaction.ChainReactionEvent
 		{
 			OnBegin = delegate
 			{
@@ -127,7 +127,7 @@ public class SaveMeState : ApplicationBaseState
 			},
 			CheckComplete = () => !animate.IsAnimating()
 		});
-		chainMachine.Add(new global::Hello.ChainReaction.ChainReactionEvent
+		chainMachine.Add(new Hello.ChainReaction.ChainReactionEvent
 		{
 			OnBegin = delegate
 			{

@@ -153,7 +153,7 @@ public class SelectShipScreen : GUIScreenBase {
         }
         if (this.sequenceBegin != null)
         {
-            this.sequenceBegin.Play(new System.Action(this.ShowComplete));
+            this.sequenceBegin.Play(this.ShowComplete);
         }
         else
         {
@@ -183,7 +183,7 @@ public class SelectShipScreen : GUIScreenBase {
         }
         if (this.sequenceEnd != null)
         {
-            this.sequenceEnd.Play(new System.Action(this.HideComplete));
+            this.sequenceEnd.Play(this.HideComplete);
         }
         else
         {

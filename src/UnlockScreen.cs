@@ -28,7 +28,7 @@ public class UnlockScreen : GUIScreenBase
     {
         if (this.sequenceBegin != null)
         {
-            this.sequenceBegin.Play(new System.Action(this.ShowComplete));
+            this.sequenceBegin.Play(this.ShowComplete);
         }
         else
         {
@@ -40,7 +40,7 @@ public class UnlockScreen : GUIScreenBase
     {
         if (this.sequenceEnd != null)
         {
-            this.sequenceEnd.Play(new System.Action(this.HideComplete));
+            this.sequenceEnd.Play(this.HideComplete);
         }
         else
         {
