@@ -111,7 +111,7 @@ public class ChunkHandler
 			D.LogError(pResource + "has no PathObject script attached!");
 		
 		// Every spawned object gets the same radius of 10, matching Level.TRIANGLE_RADIUS.
-		float pRadius = Level.TRIANGLE_RADIUS;
+		float radius = Level.TRIANGLE_RADIUS;
 		PathObject spawnObject = null;
 
 		switch(pType) {
@@ -120,22 +120,22 @@ public class ChunkHandler
 		case PathObject.PoType.BLUE:
 		case PathObject.PoType.YELLOW:
 			Pickup pickup = item.GetComponent<Pickup>();
-			pickup.InitPickup(_path, pType, pTrackPosition, pRadius, pSide, pLane, pIsCombo);
+			pickup.InitPickup(_path, pType, pTrackPosition, radius, pSide, pLane, pIsCombo);
 			spawnObject = pickup;
 			break;
 		case PathObject.PoType.ENEMY_SHIP:
 			EnemyShip ship = item.GetComponent<EnemyShip>();
-			ship.InitShip(_path, pTrackPosition, pRadius, pSide);
+			ship.InitShip(_path, pTrackPosition, radius, pSide);
 			spawnObject = ship;
 			break;					
 		case PathObject.PoType.OBSTACLE_DASH:
 			DashObstacle obstacle = item.GetComponent<DashObstacle>();
-			obstacle.InitDashObstacle(_path, pTrackPosition, pRadius, pSide);
+			obstacle.InitDashObstacle(_path, pTrackPosition, radius, pSide);
 			spawnObject = obstacle;
 			break;					
 		case PathObject.PoType.OBSTACLE_V:
 			VObstacle vObstacle = item.GetComponent<VObstacle>();
-			vObstacle.InitVObstacle(_path, pTrackPosition, pRadius, pSide);
+			vObstacle.InitVObstacle(_path, pTrackPosition, radius, pSide);
 			spawnObject = vObstacle;
 			break;					
 		default:
